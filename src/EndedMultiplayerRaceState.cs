@@ -1,0 +1,18 @@
+using UnityEngine;
+using Race;
+
+
+/// <summary>
+/// Ends a multiplayer race when the Animator enters this state.
+/// </summary>
+public class EndedMultiplayerRaceState : StateMachineBehaviour {
+    public RaceStateMachineBehaviour race;
+
+    public override void OnStateEnter (Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+        // race must be assigned on the state asset, or this throws.
+        race.EndMultiplayerRace ();
+
+        base.OnStateEnter (animator, stateInfo, layerIndex);
+    }
+
+}

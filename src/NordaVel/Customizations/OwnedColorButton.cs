@@ -1,0 +1,3 @@
+namespace NordaVel.Customizations {
+    public class OwnedColorButton: ColorButton {}
+}

@@ -1,0 +1,5 @@
+using UnityEngine.Events;
+
+namespace NordaVel.Customizations {
+    public class PartEvent: UnityEvent<Part> {}
+}

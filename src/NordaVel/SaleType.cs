@@ -1,0 +1,8 @@
+namespace NordaVel
+{
+	public enum SaleType
+	{
+		Random,
+		Custom,
+	}
+}
