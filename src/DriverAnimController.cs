@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityStandardAssets.Vehicles.Car;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

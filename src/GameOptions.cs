@@ -52,7 +52,7 @@ public class GameOptions : ISaveable, ICloneable {
       1,
       Volume.Full,
       Sensitivity.Half,
-      ControlsScheme.Tilt,
+      ControlsScheme.TiltControls,
       CameraTiltSetting.On,
       0
     );

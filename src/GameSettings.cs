@@ -238,6 +238,10 @@ public class GameSettings : MonoBehaviour
 		return obj;
 	}
 
+	public void delete(ISaveable saveableObject) {
+		delete<ISaveable> (saveableObject);
+	}
+
 	public void delete<T>(ISaveable saveableObject) {
 		string path = getFilePath (saveableObject);
 		

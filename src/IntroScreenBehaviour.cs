@@ -68,7 +68,7 @@ public class IntroScreenBehaviour : MonoBehaviour {
     protected Dictionary<string, float> timings;
 
     void Awake() {
-        this.server = Engine.Singleton<Api>.GetInstance();
+        this.server = NordaVel.Engine.Singleton<Api>.GetInstance();
         this.prefs = new PlayerPreferences();
 
 		countrySelector.OnCountrySelected += CountrySelected;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using Formula.Colors;
+using Formula;
 using NordaVel.Saves;
 
 /// <summary>

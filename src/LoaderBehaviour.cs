@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using NordaVel;
 using NordaVel.Adverts;
 using NordaVel.Engine;
 using UnityEngine.SceneManagement;

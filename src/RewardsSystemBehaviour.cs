@@ -47,7 +47,7 @@ public class RewardsSystemBehaviour : MonoBehaviour
 
         if (null == system)
         {
-            Player current = player.getPlayer();
+            Race.Player current = player.getPlayer();
             system = InitSystem(current);
         }
     }
@@ -64,7 +64,7 @@ public class RewardsSystemBehaviour : MonoBehaviour
         return new TrophyRewardResolver(matcher, factory);
     }
 
-    public RewardsSystem InitSystem(Player player)
+    public RewardsSystem InitSystem(Race.Player player)
     {
         return new RewardsSystem(player, resolver);
     }

@@ -69,7 +69,7 @@ public class TrackDetailBehaviour : MonoBehaviour
 		this.ghostsButton.onClick.AddListener (() => {
 			popups.OpenGhosts(personalBest);
 			// Each ghost popup opening also shows an interstitial ad.
-			ads.GetInterstitialAd().Show();
+			ads.GetInterstitialAd(null).Show();
 		});
 
 		this.startButton.onClick.RemoveAllListeners ();

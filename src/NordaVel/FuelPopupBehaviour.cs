@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using NordaVel.Model;
 using NordaVel.Engine;
 
 namespace NordaVel {

@@ -1,8 +1,6 @@
 using System;
-using Com.LuisPedroFonseca.ProCamera2D;
 using NordaVel.Adverts;
 using NordaVel.Engine;
-using NordaVel.Notifications;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using NordaVel.Engine;
-using NordaVel.Tracking;
+using Tracking;
 
 namespace NordaVel
 {
@@ -50,7 +50,7 @@ namespace NordaVel
             this.analytics = this.tracker.analytics;
             // Saved results replace the fresh default, so IsFirstRaceMeasured survives between
             // sessions.
-            Benchmarks saved = GameSettings.settings.loadFromJson(this.results);
+            Benchmarks saved = GameSettings.settings.loadFromJson<Benchmarks>(this.results);
             if (saved != null)
             {
                 this.results = saved;

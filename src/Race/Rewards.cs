@@ -68,16 +68,6 @@ namespace Race
 
     }
 
-    public interface RewardFactory
-    {
-        Reward rewardForTrophies(BeatenTrophies trophies);
-    }
-
-    public interface RewardResolver
-    {
-        Reward resolveReward(TrackTime raceTime);
-    }
-
     public class RewardsSystem
     {
         private Player player;

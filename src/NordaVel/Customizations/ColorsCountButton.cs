@@ -1,7 +1,6 @@
 namespace NordaVel.Customizations
 {
   using NordaVel.Engine;
-  using NordaVel.Controls;
 
   using UnityEngine;
   using UnityEngine.Events;

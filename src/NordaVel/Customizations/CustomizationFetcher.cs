@@ -2,7 +2,6 @@ namespace NordaVel.Customizations
 {
   using NordaVel.Customizations;
   using NordaVel.Engine;
-  using NordaVel.Controls;
 
   using System;
 

@@ -1096,7 +1096,7 @@ namespace NordaVel.Customizations {
 			ColorButton colorButton = null;
 			var carDyes = dyes.GetDyes(
 				currentPart,
-				carColor == CarColors.Main ? DyeTypes.Primary : DyeTypes.Secondary
+				carColor == CarColors.Main ? DyeTypes.Main : DyeTypes.Additional
 			);
 			GameObject[] buttons = new GameObject[carDyes.Length];
 			for (int i = 0; i < buttons.Length; i += 1) {
