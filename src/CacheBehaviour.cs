@@ -1,0 +1,4 @@
+public interface CacheBehaviour<T>
+{
+	T CreateInstance();
+}

@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public struct CarRotation
+{
+	public float x;
+	public float y;
+	public float z;
+	public float w;
+}

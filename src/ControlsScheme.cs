@@ -1,0 +1,5 @@
+public enum ControlsScheme
+{
+	TiltControls = 0,
+	Touch = 1
+}

@@ -1,0 +1,7 @@
+namespace FormulaNations.Achievements
+{
+  public class EarnedTrophyData
+  {
+    public uint trophies;
+  }
+}

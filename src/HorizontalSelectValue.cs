@@ -1,0 +1,6 @@
+[System.Serializable]
+public class HorizontalSelectValue
+{
+	public string label;
+	public int value;
+}

@@ -1,0 +1,6 @@
+public interface KersInput
+{
+	bool isKeyDown();
+	bool isKey();
+	bool isKeyUp();
+}

@@ -1,0 +1,5 @@
+public interface LeaderboardProvider
+{
+	LeaderboardScores loadRange(byte start, byte count, int? country = null);
+	LeaderboardRow getEmptyPlayerRow();
+}

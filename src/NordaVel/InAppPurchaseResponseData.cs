@@ -1,0 +1,10 @@
+using System;
+
+namespace NordaVel
+{
+    [Serializable]
+    public class InAppPurchaseResponseData
+    {
+        public string product;
+    }
+}

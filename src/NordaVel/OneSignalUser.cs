@@ -1,0 +1,11 @@
+using System;
+
+namespace NordaVel
+{
+    [Serializable]
+    public class OneSignalUser
+    {
+        public uint id;
+        public string osid;
+    }
+}

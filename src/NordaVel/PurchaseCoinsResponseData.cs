@@ -1,0 +1,10 @@
+using System;
+
+namespace NordaVel
+{
+    [Serializable]
+    public class PurchaseCoinsResponseData
+    {
+        public InAppPurchaseResponseData data;
+    }
+}

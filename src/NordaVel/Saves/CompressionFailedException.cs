@@ -1,0 +1,11 @@
+using System;
+
+namespace NordaVel.Saves
+{
+    public class CompressionFailedException : Exception
+    {
+        public CompressionFailedException(string message) : base(message)
+        {
+        }
+    }
+}

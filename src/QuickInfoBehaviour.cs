@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuickInfoBehaviour : MonoBehaviour
+{
+	public void Deactivate()
+	{
+		gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,6 @@
+public class TrackStats
+{
+	public float personalBest;
+	public TrackRank nationalRank;
+	public TrackRank worldRank;
+}

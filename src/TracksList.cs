@@ -1,0 +1,4 @@
+public interface TracksList
+{
+	TrackData getTrackByScene(string sceneName);
+}

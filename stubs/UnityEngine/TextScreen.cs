@@ -1,0 +1,130 @@
+// Stand-in for the Unity engine (UnityEngine): the host's text screen — prints visible Texts/Buttons and runs typed commands in place of rendering and touch input.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class TextScreen
+    {
+        static readonly Dictionary<string, Func<string[], string>> commands = new Dictionary<string, Func<string[], string>>();
+        public static bool quit { get; private set; }
+
+        public static void AddCommand(string name, Func<string[], string> handler) { commands[name] = handler; }
+
+        static IEnumerable<GameObject> Roots => GameObject.All.Where(g => g.transform.parent == null && !g.isPrefab);
+
+        static IEnumerable<GameObject> Tree(GameObject g)
+        {
+            yield return g;
+            foreach (Transform child in g.transform) foreach (var x in Tree(child.gameObject)) yield return x;
+        }
+
+        public static string PathOf(GameObject g)
+        {
+            var t = g.transform;
+            return t.parent == null ? g.name : PathOf(t.parent.gameObject) + "/" + g.name;
+        }
+
+        // Path = names from the root joined by '/'; an active match wins over an inactive one.
+        public static GameObject Find(string path)
+        {
+            var names = path.Trim('/').Split('/');
+            IEnumerable<GameObject> found = Roots.Where(g => g.name == names[0]);
+            foreach (var name in names.Skip(1))
+                found = found.SelectMany(g => g.transform.Cast<Transform>().Select(t => t.gameObject).Where(c => c.name == name)).ToList();
+            return found.OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+        }
+
+        public static void Show(TextWriter output)
+        {
+            output.WriteLine("== " + SceneManagement.SceneManager.GetActiveScene().name + " ==");
+            foreach (var g in Roots.SelectMany(Tree).Where(g => g.activeInHierarchy))
+            {
+                var text = g.GetComponent<Text>();
+                if (text != null && text.enabled) output.WriteLine(PathOf(g) + ": " + text.text);
+                var button = g.GetComponent<Button>();
+                if (button != null && button.enabled) output.WriteLine("[" + (button.interactable ? "button" : "button, not interactable") + "] " + PathOf(g));
+            }
+        }
+
+        static string Usable(string path, Selectable s, string kind)
+        {
+            if (s == null) return path + " has no " + kind;
+            if (!s.gameObject.activeInHierarchy) return path + " is inactive";
+            if (!s.enabled) return path + " is disabled";
+            return s.interactable ? null : path + " is not interactable";
+        }
+
+        // Runs one command line and returns what it has to say ("" when nothing).
+        public static string Execute(string commandLine)
+        {
+            var words = commandLine.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return "";
+            var args = words.Skip(1).ToArray();
+            switch (words[0])
+            {
+                case "show":
+                    var screen = new StringWriter();
+                    Show(screen);
+                    return screen.ToString();
+                case "click":
+                    {
+                        if (args.Length < 1) return "usage: click <path>";
+                        var g = Find(args[0]);
+                        if (g == null) return "no object " + args[0];
+                        var button = g.GetComponent<Button>();
+                        var why = Usable(args[0], button, "Button");
+                        if (why != null) return why;
+                        button.onClick.Invoke();
+                        return "";
+                    }
+                case "type":
+                    {
+                        if (args.Length < 1) return "usage: type <path> <text>";
+                        var g = Find(args[0]);
+                        if (g == null) return "no object " + args[0];
+                        var field = g.GetComponent<InputField>();
+                        var why = Usable(args[0], field, "InputField");
+                        if (why != null) return why;
+                        field.text = string.Join(" ", args.Skip(1));
+                        field.onEndEdit.Invoke(field.text);
+                        return "";
+                    }
+                case "key":
+                    if (args.Length < 1 || !Enum.TryParse(args[0], true, out KeyCode key)) return "unknown key";
+                    Input.PressKey(key);
+                    FrameLoop.Step();
+                    return "";
+                case "wait":
+                    if (args.Length < 1 || !float.TryParse(args[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds)) return "usage: wait <seconds>";
+                    FrameLoop.Run(seconds);
+                    return "";
+                case "quit":
+                    quit = true;
+                    return "";
+                default:
+                    return commands.TryGetValue(words[0], out var handler) ? handler(args) ?? "" : "unknown command " + words[0];
+            }
+        }
+
+        // Reads commands until quit or end of input, stepping one frame after each.
+        public static void RunLoop(TextReader input, TextWriter output)
+        {
+            quit = false;
+            string line;
+            while (!quit && (line = input.ReadLine()) != null)
+            {
+                try
+                {
+                    var said = Execute(line);
+                    if (said.Length > 0) output.WriteLine(said.TrimEnd());
+                }
+                catch (Exception e) { output.WriteLine("error: " + e.Message); }
+                if (!quit) FrameLoop.Step();
+            }
+        }
+    }
+}
