@@ -10,6 +10,7 @@ public static class Program
     {
         SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
         SceneManager.LoadScene("intro");
+        FrameLoop.Step();
         TextScreen.RunLoop(Console.In, Console.Out);
     }
 }

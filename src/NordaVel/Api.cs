@@ -17,7 +17,8 @@ namespace NordaVel
         private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
         private ServerDefinition definition;
-        private string externalId;
+        // The device's id until sign-in sets another: GameSettings names the profile folder after it on first read.
+        private string externalId = SystemInfo.deviceUniqueIdentifier;
         private string externalNickname;
 
         public int UserId { get; private set; }

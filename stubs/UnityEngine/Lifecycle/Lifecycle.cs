@@ -141,6 +141,7 @@ namespace UnityEngine
 
         internal static void Frame()
         {
+            FlushDestroys(); // objects destroyed before their first frame (e.g. in Awake) never Start, as in Unity
             for (int pass = 0; pass < 10; pass++)
             {
                 var todo = Behaviours.Where(b => b.awoken && !b.started && b.isActiveAndEnabled).ToArray();
