@@ -1,4 +1,4 @@
-// The game data in its plainest form, as the Inspector holds it: tracks, difficulties, rewards, nationalities, dyes, decals.
+// The game data in its plainest form, as the Inspector holds it: tracks, difficulties, rewards, nationalities, dyes, decals, add-ons, parts.
 using System.Linq;
 using NordaVel.Customizations;
 using UnityEngine;
@@ -66,39 +66,90 @@ public static class GameData
         return new Nationality(id, name, code, new Sprite { name = "flag-" + code });
     }
 
-    /// <summary>The default skins' dyes (1-3) on a DyesCollection.</summary>
+    /// <summary>The dyes on a DyesCollection: 1-3 owned from the start, 4-5 for sale; each for every part and slot.</summary>
     public static DyesCollection AddDyes(GameObject on)
     {
         var dyes = on.AddComponent<DyesCollection>();
-        Scenes.Serialized(dyes, "colors", new[] { Dye(1, "Red", new Color(1, 0, 0, 1)), Dye(2, "White", Color.white), Dye(3, "Blue", new Color(0, 0, 1, 1)) });
+        Scenes.Serialized(dyes, "colors", new[]
+        {
+            Dye(1, "Red", new Color(1, 0, 0, 1), 0), Dye(2, "White", Color.white, 0), Dye(3, "Blue", new Color(0, 0, 1, 1), 0),
+            Dye(4, "Green", new Color(0, 1, 0, 1), 300), Dye(5, "Gold", new Color(1, 0.8f, 0, 1), 600),
+        });
         return dyes;
     }
 
-    static DyeDefinition Dye(uint id, string name, Color color)
+    static DyeDefinition Dye(uint id, string name, Color color, uint price)
     {
         var dye = ScriptableObject.CreateInstance<DyeDefinition>();
         dye.name = name;
         dye.color = color;
         dye.order = (int)id;
-        Scenes.Serialized(dye, "pricings", new[] { new DyePricing { id = id, part = Parts.CarBody, type = DyeTypes.Main, unlocked = true } });
+        var pricings = from part in new[] { Parts.CarBody, Parts.Wheels, Parts.Helmet }
+                       from type in new[] { DyeTypes.Main, DyeTypes.Additional }
+                       select new DyePricing { id = id, part = part, type = type, price = price, unlocked = price == 0 };
+        Scenes.Serialized(dye, "pricings", pricings.ToArray());
         return dye;
     }
 
-    /// <summary>The default skins' decals (1 car, 25 helmet, 27 wheels) on a DecalsCollection.</summary>
+    /// <summary>Every decal on a DecalsCollection (the shaders of the saved skins).</summary>
     public static DecalsCollection AddDecals(GameObject on)
     {
         var decals = on.AddComponent<DecalsCollection>();
-        Scenes.Serialized(decals, "decals", new[] { Decal(1, Parts.CarBody, 2), Decal(25, Parts.Helmet, 3), Decal(27, Parts.Wheels, 2) });
+        Scenes.Serialized(decals, "decals", Decals());
         return decals;
     }
 
-    static CarDecal Decal(uint id, Parts part, byte colors)
+    /// <summary>The decals: 1, 25 and 27 owned from the start; colours counts the main colour (2 = R, 3 = RG, 4 = RGB).</summary>
+    public static CarDecal[] Decals()
+    {
+        return new[]
+        {
+            Decal(1, "Stripe", Parts.CarBody, 2, 0), Decal(2, "Arrow", Parts.CarBody, 2, 500), Decal(8, "Flames", Parts.CarBody, 3, 800),
+            Decal(18, "Chequer", Parts.CarBody, 4, 1200), Decal(25, "Visor", Parts.Helmet, 3, 0), Decal(26, "Star", Parts.Helmet, 3, 400),
+            Decal(27, "Rim", Parts.Wheels, 2, 0), Decal(28, "Spiral", Parts.Wheels, 2, 300),
+        };
+    }
+
+    static CarDecal Decal(uint id, string name, Parts part, byte colors, uint price)
     {
         var decal = ScriptableObject.CreateInstance<CarDecal>();
+        decal.name = name;
         decal.id = id;
         decal.part = part;
+        decal.price = price;
         decal.shader = Shader.Find("Decal");
         Scenes.Serialized(decal, "colorsCount", colors);
         return decal;
+    }
+
+    /// <summary>The add-ons: 1, 7 and 11 owned from the start.</summary>
+    public static Addon[] Addons()
+    {
+        return new[] { Addon(1, "Wing", Parts.CarBody, 0), Addon(2, "Spoiler", Parts.CarBody, 700), Addon(7, "Plain", Parts.Helmet, 0), Addon(8, "Horns", Parts.Helmet, 250), Addon(11, "Caps", Parts.Wheels, 0) };
+    }
+
+    static Addon Addon(uint id, string name, Parts part, uint price)
+    {
+        var addon = ScriptableObject.CreateInstance<Addon>();
+        addon.name = name;
+        addon.id = id;
+        addon.part = part;
+        addon.price = price;
+        return addon;
+    }
+
+    /// <summary>The garage's parts: four colour slots each, and a decal-colour step with an add-ons entry.</summary>
+    public static Part[] CarParts()
+    {
+        return new[] { Parts.CarBody, Parts.Wheels, Parts.Helmet }.Select(type =>
+        {
+            var part = ScriptableObject.CreateInstance<Part>();
+            part.name = type == Parts.CarBody ? "Body" : type.ToString();
+            part.type = type;
+            part.sprite = new Sprite { name = part.name };
+            part.colors = new[] { CarColors.Main, CarColors.Primary, CarColors.Secondary, CarColors.Tertiary };
+            part.decalColorButtons = new[] { CarColors.Main, CarColors.Primary, CarColors.Secondary, CarColors.Tertiary, CarColors.Addons };
+            return part;
+        }).ToArray();
     }
 }

@@ -72,7 +72,6 @@ public static partial class Scenes
         hud.penaltyZoneWarning = Prefab<Image>("PenaltyZoneWarning");
         Label(hud.penaltyZoneWarning.gameObject, "Text", "Track limits! Stay on the track.");
         hud.miniMap = Prefab<RectTransform>("MiniMap").gameObject;
-        hud.multiplayerInterface = Prefab<RectTransform>("Opponents").gameObject;
         var tilt = Prefab<TiltCarControls>("TiltControls");
         tilt.kersButton = Pedal(tilt.gameObject, "Kers");
         tilt.brakeButton = Pedal(tilt.gameObject, "Brake");
@@ -105,7 +104,6 @@ public static partial class Scenes
         Button(pauseMenu, "Quit", pause.QuitRace);
         pauseScreen.screens.Add(PauseOptions(pauseScreen, race));
         pauseScreen.screens.Add(RaceLeaderboard(pauseScreen, race, machine).gameObject);
-        pauseScreen.screens.Add(Add<LobbyBehaviour>(pauseScreen.content.gameObject, "Lobby", false).gameObject);
 
         var endInterface = Add<EndRaceInterfaceBehaviour>(canvas, "EndRace", false);
         endInterface.canvas = canvas.GetComponent<Canvas>();
@@ -171,6 +169,7 @@ public static partial class Scenes
         end.popups = popups;
         endInterface.endRace = end;
         manager.AddComponent<GhostCarSpawner>().ghost = GhostPrefab();
+        MultiplayerRace(track, canvas, race, hud, pauseScreen, loader, end, player);
         car.AddComponent<TrackCollisionPenaltiesBehaviour>().controller = clock;
 
         var init = Root("Race").AddComponent<InitializerBehaviour>();
@@ -364,6 +363,7 @@ public static partial class Scenes
         body = Child(car, "Body");
         var renderer = body.AddComponent<MeshRenderer>();
         renderer.materials = new[] { new Material(Shader.Find("Car")) };
+        PaintedCar(car, renderer);
         var shading = car.AddComponent<ShadingBehaviour>();
         MeshMaterial Mesh() => Serialized(new MeshMaterial(), "mesh", renderer);
         Serialized(shading, "formula", Mesh());

@@ -149,7 +149,7 @@ public class LeaderboardBehaviour : MonoBehaviour {
             row.gameObject.SetActive(true);
         }
 
-        LeaderboardRow playerRow = scores.GetPlayerRow();
+        LeaderboardRow playerRow = scores.GetPlayerRow() ?? provider.getEmptyPlayerRow();
         player.SetValues(playerRow, nationalitiesList);
 
         int trackId = machine.GetInteger("TrackID");

@@ -150,7 +150,7 @@ public static partial class Endpoints
                 unlocked = p.Tracks.Contains(id),
             };
         }).ToArray();
-        object Tier(int i) => new { earned = p.Earned[i], pending = p.Pending[i] };
+        object Tier(int i) => new { earned = p.Earned[i] + p.Pending[i], pending = p.Pending[i] };
         var d = s.DailyBonusConfig;
         return Json(200, new
         {

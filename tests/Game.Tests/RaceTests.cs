@@ -14,7 +14,7 @@ public class RaceTests : GameTest
 
     static void Do(string command) => Assert.Equal("", TextScreen.Execute(command));
     static string Text(string path) => Start.Text(path);
-    static RaceTimeController Clock => GameObject.Find("RaceTimeManager").GetComponent<RaceTimeController>();
+    internal static RaceTimeController Clock => GameObject.Find("RaceTimeManager").GetComponent<RaceTimeController>();
     static Drivetrain Car => GameObject.Find("Formula").GetComponent<Drivetrain>();
 
     GameServer.GameState ToMenu(string nickname = "Rider")
@@ -24,7 +24,7 @@ public class RaceTests : GameTest
         return state;
     }
 
-    static void ToTracks()
+    internal static void ToTracks()
     {
         Start.Click("Menu/Content/MainMenu/Race");
         Start.Until("Menu/Content/Race/Tiles/Tile(Clone)");
@@ -43,7 +43,7 @@ public class RaceTests : GameTest
     }
 
     /// <summary>Drives a clean lap: both splits, then the finish after <paramref name="seconds"/>.</summary>
-    static void Lap(float seconds)
+    internal static void Lap(float seconds)
     {
         Do("drive 200");
         FrameLoop.Run(seconds / 3);
@@ -132,7 +132,7 @@ public class RaceTests : GameTest
         Assert.NotNull(GameObject.Find("worldBest"));
     }
 
-    static string Ghost(int samples)
+    internal static string Ghost(int samples)
     {
         var collector = new GameObject("Recorder").AddComponent<CarDataCollector>();
         for (int i = 0; i <= samples; i++)
