@@ -176,9 +176,10 @@ public static partial class Scenes
         parts.Screen<RaceDifficultiesState>("Race", "Race", init: s => s.backButton = true);
     }
 
-    static void OptionsScreen(MenuParts parts)
+    /// <summary>The options panel, in the menu and in the pause menu: graphics, sound, controls, camera tilt, speed unit, sensitivity.</summary>
+    static OptionsBehaviour OptionsPanel(GameObject parent, bool active)
     {
-        var options = Add<OptionsBehaviour>(parts.content, "Options");
+        var options = Add<OptionsBehaviour>(parent, "Options", active);
         var tabs = Add<TabsBehaviour>(options.gameObject, "Tabs");
         var pane = Child(options.gameObject, "Settings");
         tabs.panes = new[] { pane };
@@ -204,6 +205,12 @@ public static partial class Scenes
         Serialized(steps, "format", "{0:0.0}");
         steps.OnValueChange = new SensitivityChange();
         steps.OnValueChange.AddPersistentListener(v => sensitivity.UpdateSensitivity());
+        return options;
+    }
+
+    static void OptionsScreen(MenuParts parts)
+    {
+        var options = OptionsPanel(parts.content, true);
         var machine = parts.machine;
         machine.accept.onClick.AddPersistentListener(options.Save);
         machine.accept.onClick.AddPersistentListener(() => machine.ChangeScreen("Back"));

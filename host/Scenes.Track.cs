@@ -312,32 +312,7 @@ public static partial class Scenes
     /// <summary>The pause menu's options screen ("Options"), as the main menu's; Accept saves them and goes back.</summary>
     static GameObject PauseOptions(MenuScreenBehaviour screen, RaceStateMachineBehaviour race)
     {
-        var options = Add<OptionsBehaviour>(screen.content.gameObject, "Options", false);
-        var tabs = Add<TabsBehaviour>(options.gameObject, "Tabs");
-        var pane = Child(options.gameObject, "Settings");
-        tabs.panes = new[] { pane };
-        tabs.tabs = new[] { Button(tabs.gameObject, "Settings", () => tabs.ChangeTab(0)) };
-        Label(tabs.tabs[0].gameObject, "Label", "Settings");
-        Select<AntialiasingOptionBehaviour>(pane, "Antialiasing", ("Off", 0), ("Low", 2), ("Medium", 4), ("High", 8));
-        Select<TexturesOptionBehaviour>(pane, "Textures", ("Full", 0), ("Half", 1), ("Quarter", 2));
-        Select<ShadowsOptionBehaviour>(pane, "Shadows", ("Off", 0), ("On", 1));
-        Select<LevelOfDetailsOptionBehaviour>(pane, "Details", ("Low", 0), ("High", 1));
-        var sound = Add<SoundOptionBehaviour>(pane, "Sound");
-        Add<Slider>(sound.gameObject, "Volume").onValueChanged.AddPersistentListener(v => sound.UpdateSoundLevel());
-        Select<ControlsSchemeBehaviour>(pane, "Controls", ("Tilt", 0), ("Touch", 1));
-        Select<CameraTiltOptionBehaviour>(pane, "CameraTilt", ("Off", 0), ("On", 1));
-        Select<SpeedUnityOptionBehaviour>(pane, "SpeedUnit", ("km/h", 0), ("mph", 1));
-        var sensitivity = Add<SensitivityOptionBehaviour>(pane, "Sensitivity");
-        var steps = Add<IncrementalSelectBehaviour>(sensitivity.gameObject, "Select");
-        Serialized(sensitivity, "slider", steps);
-        Serialized(steps, "textValue", Label(steps.gameObject, "Value"));
-        Serialized(steps, "prev", Button(steps.gameObject, "Prev", steps.PrevValue));
-        Serialized(steps, "next", Button(steps.gameObject, "Next", steps.NextValue));
-        Serialized(steps, "maximalValue", (sbyte)100);
-        Serialized(steps, "increment", (sbyte)10);
-        Serialized(steps, "format", "{0:0.0}");
-        steps.OnValueChange = new SensitivityChange();
-        steps.OnValueChange.AddPersistentListener(v => sensitivity.UpdateSensitivity());
+        var options = OptionsPanel(screen.content.gameObject, false);
         screen.acceptButton.onClick.AddPersistentListener(options.Save);
         screen.acceptButton.onClick.AddPersistentListener(() => race.Trigger("Back"));
         return options.gameObject;

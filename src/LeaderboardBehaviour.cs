@@ -149,7 +149,7 @@ public class LeaderboardBehaviour : MonoBehaviour {
             row.gameObject.SetActive(true);
         }
 
-        LeaderboardRow playerRow = scores.GetPlayerRow() ?? provider.getEmptyPlayerRow();
+        LeaderboardRow playerRow = scores.GetPlayerRow();
         player.SetValues(playerRow, nationalitiesList);
 
         int trackId = machine.GetInteger("TrackID");

@@ -215,16 +215,13 @@ public static partial class Endpoints
         {
             var track = (int)c.L("trackId");
             var mine = c.S.Best(c.Me.Id, track);
-            if (mine == null)
-            {
-                return Code(404);
-            }
             var world = c.S.Board(track, null);
+            // A player without a time on the track gets position 0 (no rank) and time 0.
             return Json(200, new
             {
-                world_position = c.S.Position(world, t => t == mine),
-                national_position = c.S.Position(c.S.Board(track, c.Me.Country), t => t == mine),
-                user_name = c.Me.Nickname, country = (uint)c.Me.Country, time = mine.Ms, world_record = world[0].Ms,
+                world_position = mine == null ? 0 : c.S.Position(world, t => t == mine),
+                national_position = mine == null ? 0 : c.S.Position(c.S.Board(track, c.Me.Country), t => t == mine),
+                user_name = c.Me.Nickname, country = (uint)c.Me.Country, time = mine?.Ms ?? 0, world_record = world.Count > 0 ? world[0].Ms : 0,
             });
         });
         On(app, s, "Leaderboards", c =>

@@ -102,7 +102,7 @@ public class LeaderboardTests : GameTest
         Start.Click("Canvas/PauseMenu/Screen/Content/PauseMenu/Leaderboard");
         Loaded(PauseBoard, 3);
         Assert.Equal(new[] { "1. Rival 1 01:02.000", "2. Rival 2 01:03.000", "3. Rival 3 01:04.000" }, Rows(PauseBoard));
-        Assert.Equal("---.  --:--.---", Row(PauseBoard + "Player"));
+        Assert.Equal("---. Rider --:--.---", Row(PauseBoard + "Player"));
         Start.Click(PauseBoard + "National");
         Loaded(PauseBoard, 1);
         Assert.Equal("1. Rival 2 01:03.000", Rows(PauseBoard).Single());
@@ -144,14 +144,14 @@ public class LeaderboardTests : GameTest
     }
 
     [Fact]
-    public void ATrackBoardStopsAt200RowsAndWithoutAnOwnTimeThePlayersRowStaysEmpty()
+    public void ATrackBoardStopsAt200RowsAndWithoutAnOwnTimeThePlayersRowHasNoRankOrTime()
     {
         var state = StartServer();
         Start.ToMainMenu();
         Rivals(state, 260, (rival, i) => Time(state, rival, 60000 + i * 10));
         ToTrackBoard();
         Loaded(Board, 50);
-        Assert.Equal("---.  --:--.---", Row(Board + "Player"));
+        Assert.Equal("---. Rider --:--.---", Row(Board + "Player"));
         for (int rows = 100; rows <= 200; rows += 50)
         {
             ScrollDown(Board);
