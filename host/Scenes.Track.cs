@@ -346,7 +346,7 @@ public static partial class Scenes
         Serialized(shading, "wheels", new[] { Mesh(), Mesh(), Mesh(), Mesh() });
         dash = Add<DashBoard>(car, "DashBoard");
         dash.drivetrain = drivetrain;
-        dash.digitalSpeedoUnit = GameSettings.settings.SpeedUnit;
+        DashBoard.unitSetting = () => GameSettings.settings.SpeedUnit;
         dash.digitalSpeedoOnBoard = Child(dash.gameObject, "Speedo");
         dash.digitalSpeedoOnBoard.AddComponent<TextMesh>();
         Add<Projector>(car, "BlobShadowProjector");

@@ -5,6 +5,9 @@ public class DashBoard : MonoBehaviour
 {
     public enum Unit { Kmh, Mph }
 
+    /// <summary>Where the package reads the player's speed unit from; the host points it at the game's options.</summary>
+    public static System.Func<Unit> unitSetting;
+
     public Unit digitalSpeedoUnit;
     public GameObject digitalSpeedoOnBoard;
     public Drivetrain drivetrain;
@@ -28,6 +31,7 @@ public class DashBoard : MonoBehaviour
 
     public void UpdateSpeedUnit()
     {
+        if (unitSetting != null) digitalSpeedoUnit = unitSetting();
         TextMesh speedo = digitalSpeedoOnBoard != null ? digitalSpeedoOnBoard.GetComponent<TextMesh>() : null;
         if (speedo == null || drivetrain == null) return;
         float speed = digitalSpeedoUnit == Unit.Mph ? drivetrain.speedKmh * 0.621371f : drivetrain.speedKmh;
