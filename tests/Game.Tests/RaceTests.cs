@@ -193,7 +193,7 @@ public class RaceTests : GameTest
         int loads = 0;
         SceneManager.sceneLoaded += (scene, mode) => loads++;
         Start.Click("Canvas/FalseStartTutorial/Go");
-        Start.Until(() => Clock.IsTimeRunning());
+        Start.Until(() => loads == 1 && Clock.IsTimeRunning());
         Assert.Equal(1f, Time.timeScale);
 
         // Once a valid race follows the explanation, a false start restarts the race instead.
