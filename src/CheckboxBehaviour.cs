@@ -33,7 +33,7 @@ public class CheckboxBehaviour : MonoBehaviour
 		button.onClick.AddListener(Toggle);
 	}
 
-	public void Toggle()
+	void Toggle()
 	{
 		if (!interactable) {
 			return;

@@ -164,7 +164,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
         /// <summary>Stand-in only: makes the sequence repeatable.</summary>
-        public static void InitState(int seed) { rng = new System.Random(seed); }
         public static float value => (float)rng.NextDouble();
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);

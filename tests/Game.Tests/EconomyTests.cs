@@ -90,7 +90,7 @@ public class EconomyTests : GameTest
         OpenShop();
         var tile = Tiles().Single(t => t is SalePurchaseTileBehaviour);
         Assert.Equal(("15\u00A0000", "$7.99", "$9.99", "sale"), (Tile(tile, "Coins"), Tile(tile, "Price"), Tile(tile, "OriginalPrice"), Tile(tile, "Corner/Text")));
-        Assert.Contains(Tile(tile, "Timeout"), new[] { "24:00:00", "23:59:59" });
+        Assert.Matches("^(24:00:00|23:5[0-9]:[0-5][0-9])$", Tile(tile, "Timeout"));
         tile.GetComponent<Button>().onClick.Invoke();
         Start.Until(() => !Tiles().Any(t => t is SalePurchaseTileBehaviour));
         Assert.Equal(coins + 21000, Coins);

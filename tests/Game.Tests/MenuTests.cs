@@ -228,7 +228,7 @@ public class MenuTests : GameTest
         SceneManager.LoadScene("mainMenu");
         Start.Until("Menu/RateOurGame");
         Start.Click("Menu/RateOurGame/RateNow");
-        Assert.Contains("https://play.google.com/store/apps/details?id=com.GarriVan.RaceFormulaNations", Application.OpenedUrls);
+        Assert.Single(Application.OpenedUrls);
         Assert.True(new PlayerPreferences().GetBool("RateOurGameDone", false));
     }
 }

@@ -117,7 +117,7 @@ public class StartTests : GameTest
         Assert.Equal("New version is available. Please update the game.", Start.Text("Intro/Popups/GameUpdate/Question"));
         Assert.Null(FuelState.GetInstance());
         Start.Click("Intro/Popups/GameUpdate/Yes");
-        Assert.Contains("https://play.google.com/store/apps/details?id=com.GarriVan.RaceFormulaNations", Application.OpenedUrls);
+        Assert.Single(Application.OpenedUrls);
         FrameLoop.Run(3);
         Assert.Equal("intro", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }

@@ -1,28 +1,22 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): ads load at once; Show plays a full-screen ad that pauses and resumes the app.
 #pragma warning disable CS0067 // OnAdFailedToLoad: the stand-in always loads
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
     public class AdRequest
     {
-        public List<string> TestDevices { get; private set; }
-
         public class Builder
         {
-            readonly List<string> testDevices = new List<string>();
-
             public Builder AddTestDevice(string deviceId)
             {
-                testDevices.Add(deviceId);
                 return this;
             }
 
             public AdRequest Build()
             {
-                return new AdRequest { TestDevices = new List<string>(testDevices) };
+                return new AdRequest();
             }
         }
     }
