@@ -5,14 +5,12 @@ using NordaVel;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Start;
 
 public class MultiplayerTests : GameTest
 {
     const string Lobby = "Menu/Content/MultiplayerLobby/Lobby/";
     const string Hud = "Canvas/RaceInterface/";
-
-    static string Text(string path) => Start.Text(path);
-    static void Do(string command) => Assert.Equal("", TextScreen.Execute(command));
 
     /// <summary>A known device account with <paramref name="trophies"/> trophies (and what <paramref name="more"/> sets), started to the main menu.</summary>
     GameServer.GameState ToMenu(uint trophies = 2, System.Action<GameServer.Player> more = null)

@@ -6,14 +6,13 @@ using NordaVel.Engine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Start;
 
 public class RaceTests : GameTest
 {
     const string Hud = "Canvas/RaceInterface/";
     const string Stats = "Canvas/EndRace/Screen/Content/RaceStats/";
 
-    static void Do(string command) => Assert.Equal("", TextScreen.Execute(command));
-    static string Text(string path) => Start.Text(path);
     internal static RaceTimeController Clock => GameObject.Find("RaceTimeManager").GetComponent<RaceTimeController>();
     static Drivetrain Car => GameObject.Find("Formula").GetComponent<Drivetrain>();
 

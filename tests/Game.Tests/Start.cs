@@ -53,6 +53,9 @@ public static class Start
 
     public static string Text(string path) => TextScreen.Find(path).GetComponent<Text>().text;
 
+    /// <summary>Runs a text-screen command that must answer nothing (no error).</summary>
+    public static void Do(string command) => Assert.Equal("", TextScreen.Execute(command));
+
     public static T Find<T>(string path) => TextScreen.Find(path).GetComponent<T>();
 
     /// <summary>Runs frames until the object is shown (fails the test after <paramref name="seconds"/> of game time).</summary>
