@@ -322,7 +322,7 @@ namespace NordaVel {
             Single raceEndTime = now + Convert.ToSingle(data.race_end_time - data.now);
             // The start countdown is clamped to 0 once the start has passed; above 255 seconds the
             // Byte cast wraps.
-            Byte raceStartTimer = (Byte)(0 < raceStartTime ? raceStartTime - now : 0);
+            Byte raceStartTimer = (Byte)(0 < raceStartTime - now ? raceStartTime - now : 0);
             UInt32 raceTimerLeft = (UInt32)(raceEndTime - now);
             state.SetTimes(raceStartTime, raceEndTime, raceStartTimer, raceTimerLeft);
         }

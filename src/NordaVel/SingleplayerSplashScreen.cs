@@ -126,10 +126,10 @@ namespace NordaVel
 			worldPlacement.SetImmediateNumber((int)worldBefore.GetValue());
 			// Improvement is before minus after, since a lower rank is better: going from 120 to
 			// 95 shows 25.
-			worldRankImprovement.text = String.Format(format.info, changeFormat, (worldBefore - worldAfter).GetValue());
+			worldRankImprovement.text = String.Format(format.info, changeFormat, (int)(worldBefore - worldAfter).GetValue());
 			this.worldPlayers.text = String.Format(format.info, playersFormat, worldPlayers);
 			nationalPlacement.SetImmediateNumber((int)nationalBefore.GetValue());
-			nationalRankImprovement.text = String.Format(format.info, changeFormat, (nationalBefore - nationalAfter).GetValue());
+			nationalRankImprovement.text = String.Format(format.info, changeFormat, (int)(nationalBefore - nationalAfter).GetValue());
 			this.nationalPlayers.text = String.Format(format.info, playersFormat, nationalPlayers);
 
 			gameObject.SetActive(true);

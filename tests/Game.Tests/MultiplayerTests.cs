@@ -126,6 +126,20 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
+    public void ARoomWhoseStartHasPassedShowsNoCountdownLeft()
+    {
+        var state = ToMenu();
+        lock (state.Lock) (state.RoomSize, state.StartCountdownSeconds) = (2, 0);
+        Assert.StartsWith("201", Post(1, "FindRoom"));
+        Assert.StartsWith("200", Post(Rival(state), "FindRoom"));
+        state.Clock.Advance(2);
+        FrameLoop.Run(3);
+        ToLobby();
+        Start.Until(() => Text(Lobby + "Start/Text") != "start", 2);
+        Assert.Equal("0:00", Text(Lobby + "Start/Text"));
+    }
+
+    [Fact]
     public void TheRoomRaceShowsStandingsGapsAndTheOthersTimesAndUploadsTheOwnTimeWithItsGhost()
     {
         var state = ToMenu();

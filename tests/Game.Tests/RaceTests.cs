@@ -317,11 +317,13 @@ public class RaceTests : GameTest
     public void FinishingUploadsTimeGhostAndSaveFileThenShowsTrophiesAndStatsAndReturnsToTheMenu()
     {
         var state = ToMenu();
+        lock (state.Lock) state.NewPlayer("device-2", null, "Rival", 2, new[] { 1 }).Earned[0] = 10;
         ToRace();
         Lap(62);
         Start.Until(() => Start.Shown("Canvas/EndRace/Splash(Clone)/Trophy") && Text("Canvas/EndRace/Splash(Clone)/Trophy") != "", 20);
         Assert.Equal("BRONZE\nTROPHY", Text("Canvas/EndRace/Splash(Clone)/Trophy"));
         Assert.Equal("+350", Text("Canvas/EndRace/Splash(Clone)/CoinsAddition"));
+        Assert.Equal(("-1", "+0"), (Text("Canvas/EndRace/Splash(Clone)/WorldRankChange"), Text("Canvas/EndRace/Splash(Clone)/NationalRankChange")));
         Start.Until(Stats + "RaceTime", 20);
         Assert.Equal(("RACE TIME", "200 km/h", "+ 0 sec", "01:00.000"), (Text(Stats + "RaceTimeTitle"), Text(Stats + "TopSpeed"), Text(Stats + "Penalty"), Text(Stats + "NextGoal")));
 
@@ -330,15 +332,15 @@ public class RaceTests : GameTest
         Assert.Equal(1u, stats.WorldRank);
         Assert.Equal(2, stats.GetGapTimes().Length);
         Assert.True(GameSettings.settings.getTrackGhost("track-1", ShadowType.PlayerBest).GetLength() > 0);
-        Assert.Equal(1u, GameSettings.settings.getTrophiesPositions().worldRank);
+        Assert.Equal(2u, GameSettings.settings.getTrophiesPositions().worldRank);
         lock (state.Lock)
         {
             var time = state.Times.Single();
             Assert.Equal(stats.RoundTime, time.Ms / 1000f, 2);
             Assert.Equal(2, time.Splits.Length);
             Assert.NotEmpty(time.Ghost);
-            Assert.NotEmpty(state.Players.Single().Profile);
-            Assert.Equal(3u, state.Players.Single().TrophyTotal);
+            Assert.NotEmpty(state.Player(1).Profile);
+            Assert.Equal(3u, state.Player(1).TrophyTotal);
         }
 
         Start.Click("Canvas/EndRace/Screen/Footer/Restart");
