@@ -2,7 +2,6 @@
 // whose PartPreview/FormulaSkin objects the Inspector wires to CI's preview and select events; the garage entry and painted car of the menu.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using NordaVel;
 using NordaVel.Customizations;
 using UnityEngine;
@@ -12,7 +11,6 @@ public static partial class Scenes
 {
     static partial void Customizer()
     {
-        TextScreen.AddCommand("paint", Paint);
         var services = Root("GarageServices");
         var player = services.AddComponent<PlayerBehaviour>();
         player.tracksList = GameData.Tracks;
@@ -171,7 +169,7 @@ public static partial class Scenes
         var renderer = args.Length == 1 ? TextScreen.Find(args[0])?.GetComponent<Renderer>() : null;
         if (renderer == null) return "usage: paint <renderer path>";
         var material = renderer.materials[0];
-        var values = (Dictionary<int, object>)typeof(Material).GetField("values", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(material);
+        var values = material.values;
         return material.shader?.name + string.Concat(paints.Where(p => values.ContainsKey(Shader.PropertyToID(p)))
             .Select(p => " " + p + "=" + (values[Shader.PropertyToID(p)] is Object o ? o.name : values[Shader.PropertyToID(p)])));
     }

@@ -8,15 +8,6 @@ using NordaVel.Fuel;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The shop screen's state (content "Shop"), entered on the menu's "Shop" trigger.</summary>
-public class ShopState : MenuScreenState
-{
-    public ShopState()
-    {
-        contentName = "Shop";
-    }
-}
-
 public static partial class Scenes
 {
     static partial void MenuEconomy(MenuParts parts)

@@ -230,11 +230,6 @@ namespace NordaVel
                 {
                     request.SetRequestHeader("X-External-Id", externalId);
                 }
-                if (externalNickname != null)
-                {
-                    // Header values must stay ASCII, so the nickname travels percent-encoded.
-                    request.SetRequestHeader("X-Nickname", Uri.EscapeDataString(externalNickname));
-                }
                 if (UserId > 0)
                 {
                     request.SetRequestHeader("X-User-Id", UserId.ToString());

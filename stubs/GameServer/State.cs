@@ -52,7 +52,6 @@ public sealed class Player
     public DateTime BonusDay;
     public ushort BonusCount;
     public List<OneSignalRecord> OneSignal = new();
-    public HashSet<string> Transactions = new();
 
     public uint TrophyTotal => Earned.Aggregate(0u, (a, b) => a + b) + Pending.Aggregate(0u, (a, b) => a + b);
 }

@@ -16,7 +16,7 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object { }
 
-    public enum AnimatorConditionMode { Trigger, If, IfNot, Equals, NotEqual, Greater, Less }
+    public enum AnimatorConditionMode { Trigger, Equals, Greater }
 
     // Stand-in only: what the controller asset holds. Behaviours are factories, so every Animator gets its own instances.
     public class AnimatorController : RuntimeAnimatorController
@@ -33,10 +33,10 @@ namespace UnityEngine
             return state;
         }
 
-        // from == null: from any state (never into the current state). exitTime >= 0: only after that many seconds in the state.
-        public AnimatorTransition AddTransition(string from, string to, float exitTime = -1)
+        // from == null: from any state (never into the current state).
+        public AnimatorTransition AddTransition(string from, string to)
         {
-            var transition = new AnimatorTransition { from = from, to = to, exitTime = exitTime };
+            var transition = new AnimatorTransition { from = from, to = to };
             transitions.Add(transition);
             return transition;
         }
@@ -65,7 +65,6 @@ namespace UnityEngine
     public class AnimatorTransition
     {
         public string from, to;
-        public float exitTime = -1;
         public readonly List<(AnimatorConditionMode mode, int parameter, int threshold)> conditions = new List<(AnimatorConditionMode, int, int)>();
 
         public AnimatorTransition When(AnimatorConditionMode mode, string parameter, int threshold = 0)
@@ -117,8 +116,7 @@ namespace UnityEngine
             return (int)~crc;
         }
 
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        bool GetBool(int id) { return bools.TryGetValue(id, out bool v) && v; }
+        public bool GetBool(string name) { return bools.TryGetValue(StringToHash(name), out bool v) && v; }
         public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return ints.TryGetValue(id, out int v) ? v : 0; }
@@ -146,7 +144,7 @@ namespace UnityEngine
             stateTime += Time.deltaTime;
             FireEvents(previous, stateTime);
             var next = c.transitions.Where(t => t.from == null && t.to != current.name).Concat(c.transitions.Where(t => t.from == current.name))
-                .FirstOrDefault(t => (t.exitTime < 0 || stateTime >= t.exitTime) && t.conditions.All(Holds));
+                .FirstOrDefault(t => t.conditions.All(Holds));
             if (next == null)
             {
                 foreach (var b in Instances()[current]) b.OnStateUpdate(this, default, 0);
@@ -175,12 +173,8 @@ namespace UnityEngine
             switch (c.mode)
             {
                 case AnimatorConditionMode.Trigger: return triggers.Contains(c.parameter);
-                case AnimatorConditionMode.If: return GetBool(c.parameter);
-                case AnimatorConditionMode.IfNot: return !GetBool(c.parameter);
                 case AnimatorConditionMode.Equals: return GetInteger(c.parameter) == c.threshold;
-                case AnimatorConditionMode.NotEqual: return GetInteger(c.parameter) != c.threshold;
-                case AnimatorConditionMode.Greater: return GetInteger(c.parameter) > c.threshold;
-                default: return GetInteger(c.parameter) < c.threshold;
+                default: return GetInteger(c.parameter) > c.threshold;
             }
         }
     }

@@ -32,7 +32,6 @@ namespace UnityEngine
         public Transform transform => tr;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && (tr.parent == null ? !prefab : tr.parent.gameObject.activeInHierarchy);
         internal bool ActiveChain => active && (tr.parent == null || tr.parent.gameObject.ActiveChain);
 

@@ -85,7 +85,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Object references: written as {"instanceID":n}; read from that or from a Resources path string.</summary>
+        /// <summary>Object references: written and read as {"instanceID":n}.</summary>
         sealed class ObjectReferenceConverter : JsonConverter
         {
             public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
@@ -97,7 +97,6 @@ namespace UnityEngine
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
                 var token = JToken.Load(reader);
-                if (token.Type == JTokenType.String) return Resources.Load((string)token, objectType);
                 if (token is JObject jo && Object.live.TryGetValue((int?)jo["instanceID"] ?? 0, out var found) && objectType.IsInstanceOfType(found)) return found;
                 return null;
             }

@@ -5,8 +5,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum LightShadows { None, Hard, Soft }
+    public enum CameraClearFlags { Skybox = 1 }
+    public enum LightShadows { None, Soft = 2 }
 
     public class Camera : Behaviour
     {
@@ -38,7 +38,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        internal readonly Dictionary<int, object> values = new Dictionary<int, object>();
+        /// <summary>Stand-in only: the values set, by property id.</summary>
+        public readonly Dictionary<int, object> values = new Dictionary<int, object>();
         public readonly HashSet<string> keywords = new HashSet<string>();
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; values = new Dictionary<int, object>(source.values); keywords = new HashSet<string>(source.keywords); }

@@ -10,11 +10,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text => Encoding.UTF8.GetString(data);
-        public byte[] bytes => data;
-        public override string ToString() => text;
     }
 
     public class ResourceRequest : AsyncOperation
@@ -27,12 +24,9 @@ namespace UnityEngine
         /// <summary>Stand-in only: the folder assets are read from.</summary>
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
-        static readonly string[] textExt = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
-        static readonly string[] imageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".gif", ".bmp", ".tif", ".exr" };
-        static readonly string[] audioExt = { ".wav", ".mp3", ".ogg", ".aif", ".aiff" };
+        static readonly string[] textExt = { ".txt" };
+        static readonly string[] imageExt = { ".png" };
 
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (cache.TryGetValue((path, systemTypeInstance), out var hit) && hit) return hit;
@@ -58,7 +52,7 @@ namespace UnityEngine
                 return so;
             }
             if (type == typeof(Object))
-                type = Ext(textExt) != null ? typeof(TextAsset) : Ext(imageExt) != null ? typeof(Texture2D) : Ext(audioExt) != null ? typeof(AudioClip) : typeof(Object);
+                type = Ext(textExt) != null ? typeof(TextAsset) : Ext(imageExt) != null ? typeof(Texture2D) : typeof(Object);
             if (type == typeof(TextAsset)) { var t = Ext(textExt); return t == null ? null : new TextAsset(File.ReadAllBytes(t)); }
             if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(4, 4);
             if (type == typeof(Sprite)) return new Sprite();
@@ -67,10 +61,9 @@ namespace UnityEngine
             return (Object)Activator.CreateInstance(type, true);
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync(string path, Type type)
+        public static ResourceRequest LoadAsync(string path)
         {
-            var r = new ResourceRequest { asset = Load(path, type) };
+            var r = new ResourceRequest { asset = Load(path, typeof(Object)) };
             r.Complete();
             return r;
         }

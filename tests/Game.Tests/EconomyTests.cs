@@ -304,7 +304,7 @@ public class EconomyTests : GameTest
         StartServer();
         Start.ToMainMenu();
         var shown = new System.Collections.Generic.List<string>();
-        foreach (var lastOpened in new[] { DateTime.UtcNow.AddDays(-2), DateTime.UtcNow.AddHours(-23), DateTime.UtcNow.AddDays(-2) })
+        foreach (var (lastOpened, offered) in new[] { (DateTime.UtcNow.AddDays(-2), true), (DateTime.UtcNow.AddHours(-23), false), (DateTime.UtcNow.AddDays(-2), true) })
         {
             Assert.False(Start.Shown("Menu/SpecialOffer"));
             SceneManager.LoadScene("track-1");
@@ -313,7 +313,8 @@ public class EconomyTests : GameTest
             SceneManager.LoadScene("mainMenu");
             Start.Until("Menu/Content/MainMenu");
             FrameLoop.Step();
-            if (!Start.Shown("Menu/SpecialOffer")) continue;
+            Assert.Equal(offered, Start.Shown("Menu/SpecialOffer"));
+            if (!offered) continue;
             var offer = new PlayerPreferences().GetString("SpecialOfferLastOffer", "");
             var coins = offer.Substring(5, offer.Length - 10);
             var prices = new[] { ("6000", "$3.99", "$4.99"), ("15000", "$7.99", "$9.99"), ("45000", "$17.99", "$24.99") }.Single(p => p.Item1 == coins);
@@ -323,7 +324,6 @@ public class EconomyTests : GameTest
             shown.Add(offer);
             Start.Click("Menu/SpecialOffer/Close");
         }
-        Assert.Equal(2, shown.Count);
         Assert.NotEqual(shown[0], shown[1]);
     }
 

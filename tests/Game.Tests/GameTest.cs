@@ -27,20 +27,6 @@ public abstract class GameTest : IDisposable
         return server.State;
     }
 
-    /// <summary>GameSettings as the intro scene holds it: its player prefab knows the tracks.</summary>
-    protected static GameSettings NewSettings(params TrackData[] tracks)
-    {
-        var settings = new GameObject("GameSettings");
-        settings.SetActive(false);
-        var prefab = GameObject.CreatePrefab("Player", typeof(PlayerBehaviour), typeof(TracksListBehaviour));
-        prefab.GetComponent<PlayerBehaviour>().tracksList = prefab.GetComponent<TracksListBehaviour>();
-        prefab.GetComponent<TracksListBehaviour>().tracks = tracks;
-        var gameSettings = settings.AddComponent<GameSettings>();
-        gameSettings.player = prefab.GetComponent<PlayerBehaviour>();
-        settings.SetActive(true);
-        return gameSettings;
-    }
-
     protected static bool RunUntil(Func<bool> condition, float seconds = 10f)
     {
         return FrameLoop.RunUntil(condition, seconds);

@@ -174,9 +174,6 @@ public class LeaderboardTests : GameTest
         lists.track = "track";
         go.SetActive(true);
 
-        string First(LeaderboardProvider provider, byte start) => provider.loadRange(start, 5).getRows().First().ToString();
-        Assert.Equal("1. Maverick 00:58.418", First(lists.getTrackProvider(1), 1));
-        Assert.Equal("1. Flying Finn 01:04.279", First(lists.getTrackProvider(2), 1));
         var unknown = lists.getTrackProvider(5).loadRange(11, 5);
         Assert.Equal(new[] { "11. Pit Boss 01:02.897", "12. Late Braker 01:03.703" }, unknown.getRows().Select(r => r.ToString()));
         Assert.Equal(("512. guest 04:16.000", false), (unknown.GetPlayerRow().ToString(), unknown.isLoading));

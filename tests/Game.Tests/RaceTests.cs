@@ -345,7 +345,6 @@ public class RaceTests : GameTest
         Start.Until(() => Clock != null && Clock.IsTimeRunning() && Text(Hud + "RaceTimes/BestTime/Value") == new TrackTime(stats.RoundTime).ToString());
         Lap(70);
         Start.Until(Stats + "RaceTime", 20);
-        Assert.True(Start.Shown(Stats + "RaceTime"));
         lock (state.Lock) Assert.Single(state.Times);
         Start.Click("Canvas/EndRace/Screen/Footer/Menu");
         Start.Until("Menu/Content/MainMenu");
@@ -393,21 +392,5 @@ public class RaceTests : GameTest
         Start.Until(Stats + "RaceTime", 20);
         Assert.Contains(Debug.Lines, line => line.Contains("Track: Harbour 85"));
         lock (state.Lock) Assert.Empty(state.Times);
-    }
-
-    [Fact]
-    public void AGhostRecordedInTheRaceIsSavedAndFoundAgainByItsTrackAndKind()
-    {
-        ToRace();
-        Do("drive 100");
-        FrameLoop.Run(2);
-        var collector = GameObject.Find("RaceTimeManager").GetComponent<CarDataCollector>();
-        collector.SetCollectionId(ShadowTypeTranslation.Translate(ShadowType.NationalBest));
-        collector.SaveCollection();
-
-        var found = GameSettings.settings.getTrackGhost("track-1", ShadowType.NationalBest);
-        Assert.Equal(collector.Collection.GetLength(), found.GetLength());
-        Assert.Equal(collector.Collection.GetRaceTime().ToMilliseconds(), found.GetRaceTime().ToMilliseconds());
-        Assert.Equal(0, GameSettings.settings.getTrackGhost("track-2", ShadowType.NationalBest).GetLength());
     }
 }

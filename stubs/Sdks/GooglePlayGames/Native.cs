@@ -50,7 +50,7 @@ namespace GooglePlayGames.Native.Cwrapper
 {
     public class CommonErrorStatus
     {
-        public enum ResponseStatus { VALID = 1, ERROR_INTERNAL = -2 }
+        public enum ResponseStatus { ERROR_INTERNAL = -2 }
     }
 
     public static class VideoManager

@@ -16,7 +16,7 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint = 1, SpriteSwap }
 
         public bool interactable { get; set; } = true;
         public ColorBlock colors { get; set; }

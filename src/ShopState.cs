@@ -1,0 +1,5 @@
+public class ShopState : MenuScreenState {
+	public ShopState() {
+		contentName = "Shop";
+	}
+}
