@@ -8,6 +8,7 @@ public static class Program
 {
     public static void Main()
     {
+        FrameLoop.realTime = true;
         SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
         SceneManager.LoadScene("intro");
         FrameLoop.Step();

@@ -91,7 +91,7 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.time >= c.until - 1e-4f;
                 case Coroutine other: return other.done;
-                case AsyncOperation op: return op.isDone;
+                case AsyncOperation op: return op.isDone && Time.frameCount > c.frame;
                 default: return Time.frameCount > c.frame;
             }
         }
@@ -118,7 +118,7 @@ namespace UnityEngine
                 c.wait = y;
                 c.frame = Time.frameCount;
                 if (y is WaitForSeconds w) c.until = Time.time + w.seconds;
-                if (Ready(c) && (y is Coroutine || y is AsyncOperation)) continue;
+                if (Ready(c) && y is Coroutine) continue;
                 return;
             }
         }

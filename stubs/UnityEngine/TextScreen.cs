@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class TextScreen
     {
         static readonly Dictionary<string, Func<string[], string>> commands = new Dictionary<string, Func<string[], string>>();
-        public static bool quit { get; private set; }
 
         public static void AddCommand(string name, Func<string[], string> handler) { commands[name] = handler; }
 
@@ -22,19 +21,31 @@ namespace UnityEngine
             foreach (Transform child in g.transform) foreach (var x in Tree(child.gameObject)) yield return x;
         }
 
+        static IEnumerable<GameObject> Children(Transform t) => t == null ? Roots : t.Cast<Transform>().Select(c => c.gameObject);
+
+        // A name repeated among siblings gets "#n" from the second one on (Tile(Clone), Tile(Clone)#2, ...).
         public static string PathOf(GameObject g)
         {
             var t = g.transform;
-            return t.parent == null ? g.name : PathOf(t.parent.gameObject) + "/" + g.name;
+            var before = Children(t.parent).TakeWhile(s => s != g).Count(s => s.name == g.name);
+            var name = before == 0 ? g.name : g.name + "#" + (before + 1);
+            return t.parent == null ? name : PathOf(t.parent.gameObject) + "/" + name;
+        }
+
+        static IEnumerable<GameObject> Named(Transform parent, string name)
+        {
+            var hash = name.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int n)) return Children(parent).Where(c => c.name == name);
+            return Children(parent).Where(c => c.name == name.Substring(0, hash)).Skip(n - 1).Take(1);
         }
 
         // Path = names from the root joined by '/'; an active match wins over an inactive one.
         public static GameObject Find(string path)
         {
             var names = path.Trim('/').Split('/');
-            IEnumerable<GameObject> found = Roots.Where(g => g.name == names[0]);
+            var found = Named(null, names[0]);
             foreach (var name in names.Skip(1))
-                found = found.SelectMany(g => g.transform.Cast<Transform>().Select(t => t.gameObject).Where(c => c.name == name)).ToList();
+                found = found.SelectMany(g => Named(g.transform, name)).ToList();
             return found.OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
         }
 
@@ -47,6 +58,10 @@ namespace UnityEngine
                 if (text != null && text.enabled) output.WriteLine(PathOf(g) + ": " + text.text);
                 var button = g.GetComponent<Button>();
                 if (button != null && button.enabled) output.WriteLine("[" + (button.interactable ? "button" : "button, not interactable") + "] " + PathOf(g));
+                var field = g.GetComponent<InputField>();
+                if (field != null && field.enabled) output.WriteLine("[input] " + PathOf(g) + ": " + field.text);
+                var slider = g.GetComponent<Slider>();
+                if (slider != null && slider.enabled) output.WriteLine("[slider] " + PathOf(g) + ": " + slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
         }
 
@@ -103,27 +118,27 @@ namespace UnityEngine
                     FrameLoop.Run(seconds);
                     return "";
                 case "quit":
-                    quit = true;
+                    Application.Quit();
                     return "";
                 default:
                     return commands.TryGetValue(words[0], out var handler) ? handler(args) ?? "" : "unknown command " + words[0];
             }
         }
 
-        // Reads commands until quit or end of input, stepping one frame after each.
+        // Reads commands until the game quits (Application.Quit) or input ends, stepping one frame after each.
         public static void RunLoop(TextReader input, TextWriter output)
         {
-            quit = false;
             string line;
-            while (!quit && (line = input.ReadLine()) != null)
+            while (Application.QuitCount == 0 && (line = input.ReadLine()) != null)
             {
+                FrameLoop.CatchUp();
                 try
                 {
                     var said = Execute(line);
                     if (said.Length > 0) output.WriteLine(said.TrimEnd());
                 }
                 catch (Exception e) { output.WriteLine("error: " + e.Message); }
-                if (!quit) FrameLoop.Step();
+                if (Application.QuitCount == 0) FrameLoop.Step();
             }
         }
     }

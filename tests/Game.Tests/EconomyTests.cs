@@ -152,7 +152,7 @@ public class EconomyTests : GameTest
         var sale = Sales.GetInstance().GetActiveSale();
         Sales.GetInstance().SetSale(sale.amount, sale.duration, sale.timestamp - sale.duration, sale.type);
         Start.Until(() => !Start.Shown("Menu/SalePopup"), 1);
-        Quit();
+        Start.Do("quit");
         sales = GameSettings.settings.loadFromJson<SaleOffer>(SaleOffer.CreateEmpty());
         Assert.Equal((0u, 6000u, 3600u, SaleType.Custom), (sales.funds.amount, sales.sale.amount, sales.sale.duration, sales.sale.type));
     }

@@ -141,6 +141,7 @@ public class MenuTests : GameTest
         Start.DeviceAccount();
         Assert.Equal(0.3f, AudioListener.volume);
         Open("Options");
+        Assert.Contains("[slider] Menu/Content/Options/Settings/Sound/Volume: 0.3", TextScreen.Execute("show"));
         Assert.Equal(new[] { "mph", "Touch", "Off", "0.6", "Low" }, new[] { "SpeedUnit", "Controls", "CameraTilt", "Sensitivity", "Antialiasing" }
             .Select(o => Start.Text("Menu/Content/Options/Settings/" + o + "/Select/Value")));
     }

@@ -20,7 +20,7 @@ public class StartTests : GameTest
         Start.Until("Intro/Nationality");
         var rows = TextScreen.Find("Intro/Nationality/List").GetComponentsInChildren<NationalityCheckbox>();
         Assert.Equal(new[] { "GB", "DE", "ES", "FR" }, rows.Select(r => r.code.text));
-        rows[1].OnClick();
+        Start.Click("Intro/Nationality/List/Nationality(Clone)#2");
         Start.Click("Intro/Nationality/Confirm");
         Start.Until("Intro/Nickname");
         Start.Type("Intro/Nickname/Name", "Taken");
@@ -52,6 +52,22 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void AConnectionLostAtTheNicknameShowsTheFailedPopupWithoutTheLoadingLabel()
+    {
+        StartServer();
+        Start.Intro();
+        Start.Click("Intro/GooglePlayFailed/DeviceAccount");
+        Start.Until("Intro/Nationality");
+        Start.Click("Intro/Nationality/Confirm");
+        Start.Until("Intro/Nickname");
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "offline");
+        Start.Type("Intro/Nickname/Name", "Rider");
+        Start.Click("Intro/Nickname/Confirm");
+        Start.Until("Intro/Popups/Confirm");
+        Assert.False(Start.Shown("Intro/Loading"));
+    }
+
+    [Fact]
     public void GooglePlayPlayerIsOfferedTheDeviceAccountAndDecliningRegistersANewPlayer()
     {
         var state = StartServer();
@@ -67,7 +83,7 @@ public class StartTests : GameTest
             Start.Until("Intro/Nationality");
             Start.Click("Intro/Nationality/Confirm");
             Start.Until("Intro/Nickname");
-            Assert.Equal("Ace", Start.Find<UnityEngine.UI.InputField>("Intro/Nickname/Name").text);
+            Assert.Contains("[input] Intro/Nickname/Name: Ace", TextScreen.Execute("show"));
             Start.Click("Intro/Nickname/Confirm");
             Start.Until("Menu/Content/MainMenu");
             lock (state.Lock) Assert.Equal(("gpg-7", (string)null), (state.Players[1].GpgId, state.Players[1].DeviceId));

@@ -45,9 +45,22 @@ namespace UnityEngine
             Lifecycle.Frame();
         }
 
+        /// <summary>Set by the host: the game's clock keeps pace with the wall clock (Run lets real seconds pass); tests keep the simulated clock.</summary>
+        public static bool realTime;
+        static readonly System.Diagnostics.Stopwatch wall = System.Diagnostics.Stopwatch.StartNew();
+
         public static void Run(float seconds)
         {
-            for (float t = 0; t < seconds - frameTime / 2; t += frameTime) Step();
+            if (realTime)
+                for (var end = wall.Elapsed.TotalSeconds + seconds; wall.Elapsed.TotalSeconds < end; Thread.Sleep(1)) CatchUp();
+            else
+                for (float t = 0; t < seconds - frameTime / 2; t += frameTime) Step();
+        }
+
+        /// <summary>In real time, runs the frames of the wall-clock time gone by since the last one.</summary>
+        public static void CatchUp()
+        {
+            while (realTime && Time.unscaledTime < wall.Elapsed.TotalSeconds) Step();
         }
 
         public static bool RunUntil(Func<bool> condition, float maxSeconds)
