@@ -47,7 +47,7 @@ public static partial class Scenes
         screen.AddComponent<FinishMultiplayerRoomBehaviour>();
         Serialized(screen.AddComponent<MultiplayerRewardsBehaviour>(), "playerBehaviour", parts.player);
         var multiplayer = screen.AddComponent<MultiplayerBehaviour>();
-        var (lobby, back) = LobbyPanel(screen, parts.loader, false);
+        var (lobby, back) = LobbyPanel(screen, parts.loader, null);
         back.onClick.AddPersistentListener(lobby.OnClickBack);
         Serialized(multiplayer, "lobby", lobby);
         var loading = Label(screen, "Loading", "Looking for a room...").gameObject;
@@ -72,9 +72,9 @@ public static partial class Scenes
         return e;
     }
 
-    /// <summary>The lobby ("Lobby"): title, track, time, four player rows, Leave/Back/Start; <paramref name="poll"/> fetches the room's
-    /// times every 5 s (unscaled, so also in the pause menu).</summary>
-    static (LobbyBehaviour lobby, Button back) LobbyPanel(GameObject parent, LoaderBehaviour loader, bool poll, bool active = true)
+    /// <summary>The lobby ("Lobby"): title, track, time, four player rows, Leave/Back/Start; in a track scene Leave goes to
+    /// <paramref name="toMenu"/> and the room's times are fetched every 5 s (unscaled, so also in the pause menu).</summary>
+    static (LobbyBehaviour lobby, Button back) LobbyPanel(GameObject parent, LoaderBehaviour loader, UnityAction toMenu, bool active = true)
     {
         var lobby = Add<LobbyBehaviour>(parent, "Lobby", active);
         var go = lobby.gameObject;
@@ -99,14 +99,14 @@ public static partial class Scenes
             Serialized(row, "racePoints", Label(container.gameObject, "Value"));
         }
         Serialized(lobby, "rows", rows);
-        Serialized(lobby, "leaveButton", Button(go, "Leave", lobby.OnClickLeave));
+        Serialized(lobby, "leaveButton", Button(go, "Leave", toMenu ?? lobby.OnClickLeave));
         var back = Button(go, "Back");
         Serialized(lobby, "backButton", back);
         var start = Button(go, "Start");
         Serialized(lobby, "startButton", start);
         Serialized(lobby, "startButtonText", Label(start.gameObject, "Text", "start"));
         Serialized(lobby, "loader", loader);
-        if (poll)
+        if (toMenu != null)
         {
             var interval = go.AddComponent<UnscaledIntervalBehaviour>();
             Serialized(interval, "interval", 5f);
@@ -131,15 +131,15 @@ public static partial class Scenes
         Serialized(remaining.gameObject.AddComponent<MultiplayerTimeBehaviour>(), "display", remaining);
         hud.multiplayerInterface = opponents;
 
-        var (pauseLobby, pauseBack) = LobbyPanel(pauseScreen.content.gameObject, loader, true, false);
+        var endInterface = Add<EndMultiplayerRaceInterfaceBehaviour>(canvas, "EndMultiplayer", false);
+        var (pauseLobby, pauseBack) = LobbyPanel(pauseScreen.content.gameObject, loader, endInterface.BackToMenu, false);
         pauseBack.onClick.AddPersistentListener(race.Back);
         pauseScreen.screens.Add(pauseLobby.gameObject);
 
-        var endInterface = Add<EndMultiplayerRaceInterfaceBehaviour>(canvas, "EndMultiplayer", false);
         var panel = Add<EndScreen>(endInterface.gameObject, "EndScreen", false);
         Serialized(panel, "rectTransform", panel.GetComponent<RectTransform>());
         Serialized(panel, "parentTransform", endInterface.GetComponent<RectTransform>());
-        var (lobby, back) = LobbyPanel(panel.gameObject, loader, true);
+        var (lobby, back) = LobbyPanel(panel.gameObject, loader, endInterface.BackToMenu);
         back.onClick.AddPersistentListener(endInterface.BackToMenu);
         Button(panel.gameObject, "Menu", endInterface.BackToMenu);
         Serialized(endInterface, "scaler", canvas.GetComponent<CanvasScaler>());

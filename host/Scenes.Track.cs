@@ -173,7 +173,9 @@ public static partial class Scenes
         car.AddComponent<TrackCollisionPenaltiesBehaviour>().controller = clock;
 
         var init = Root("Race").AddComponent<InitializerBehaviour>();
-        init.gameObject.AddComponent<AnalyticsInitializer>();
+        var benchmark = init.gameObject.AddComponent<RaceBenchmarkBehaviour>();
+        Serialized(benchmark, "length", 10f);
+        Serialized(benchmark, "tracker", init.gameObject.AddComponent<AnalyticsInitializer>());
         init.racePrefab = GameObject.CreatePrefab("RaceBehaviour", typeof(RaceBehaviour));
         init.rewardsPrefab = GameObject.CreatePrefab("Rewards", typeof(RewardsSystemBehaviour));
         init.rewardsPrefab.SetActive(false);

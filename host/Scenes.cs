@@ -2,13 +2,17 @@
 // Each scene's roots are built inactive and activated at the end, so Awake runs after the fields are set, as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
     static readonly List<GameObject> roots = new List<GameObject>();
+
+    static Scenes() => SceneManager.scenesInBuild = new[] { "intro", "mainMenu", "customizer" }.Concat(GameData.Tracks.tracks.Select(t => t.scene)).ToArray();
 
     public static void Build(string scene)
     {

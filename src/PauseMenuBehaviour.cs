@@ -129,7 +129,7 @@ public class PauseMenuBehaviour : NordaVel.Engine.BaseBehaviour
         	// multiplayer.
         	multiplayer.SetTrackLoaded(false);
         }
-		loader.LoadLevelAfterAd("mainMenu");
+		loader.LoadLevelAfterAd("MainMenu");
     }
 
     public void QuitGame()

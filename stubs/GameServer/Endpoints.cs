@@ -125,7 +125,7 @@ public static partial class Endpoints
         uint bonusValue = 0;
         var offset = DateTimeOffset.TryParse(c.Str("localTime"), out var local) ? local.Offset : TimeSpan.Zero;
         var today = DateTimeOffset.FromUnixTimeSeconds((long)c.Now).ToOffset(offset).Date;
-        if (p.BonusDay != today)
+        if (p.BonusDay < today)
         {
             bonusCount = p.BonusDay == today.AddDays(-1) ? (ushort)(p.BonusCount % s.DailyBonusConfig.Length + 1) : (ushort)1;
             bonusValue = s.DailyBonusConfig[bonusCount - 1];

@@ -113,7 +113,7 @@ public sealed class GameState
     public uint[] DailyBonusConfig = { 100, 200, 300, 400, 500 };
     public uint SalesDuration = 86400, SalesAfter = 259200, SalesCustomCooldown = 604800, SalesRandomCooldown = 259200;
     public float SalesNextTierChance = 0.25f;
-    public string GameVersion = "";
+    public string GameVersion = Environment.GetEnvironmentVariable("GAME_SERVER_VERSION") ?? "";
     public byte RoomSize = 4;
     public int RoomFuelCost = 1, RoomTrack;
     public double LobbySeconds = 30, StartCountdownSeconds = 10;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.SceneManagement): scenes by name; loading destroys what is not kept and raises sceneLoaded (the host builds the scene there).
+// Stand-in for the Unity engine (UnityEngine.SceneManagement): scenes by name (regardless of case); loading destroys what is not kept and raises sceneLoaded (the host builds the scene there).
 using System;
 using System.Linq;
 
@@ -13,6 +13,8 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
+        /// <summary>The scenes of the build settings (the host's); a scene loaded by another case of its name keeps its own.</summary>
+        public static string[] scenesInBuild = { };
         static Scene active;
         static (Scene scene, AsyncOperation op)? pending;
 
@@ -29,7 +31,7 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        static Scene Named(string name) => new Scene { name = name };
+        static Scene Named(string name) => new Scene { name = scenesInBuild.FirstOrDefault(s => string.Equals(s, name, StringComparison.OrdinalIgnoreCase)) ?? name };
 
         internal static void Process()
         {

@@ -155,6 +155,7 @@ public class MenuTests : GameTest
         Assert.Equal((30, GraphicsPreset.Low), (benchmarks.performance, benchmarks.preset));
         Assert.Equal(TextureQuality.HalfSize, GameSettings.settings.Options.textureQuality);
         Assert.Contains("Analytics: benchmark Performance 30", Debug.Lines);
+        Assert.Contains("Analytics: screen intro", Debug.Lines);
         FrameLoop.Run(2);
         Assert.False(Start.Shown("Menu/DailyBonus"));
 
@@ -172,7 +173,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AFastDeviceGetsHighSettingsWithoutThePopupAndTheNextDaysBonusIsStyledAsTheSecond()
+    public void AFastDeviceGetsHighSettingsWithoutThePopupAndTheNextDaysBonusIsStyledAsTheSecondButAnEarlierDayGivesNone()
     {
         var state = StartServer();
         FrameLoop.frameTime = 1f / 60f;
@@ -190,6 +191,12 @@ public class MenuTests : GameTest
             Start.Until("Menu/DailyBonus", 1f);
             Assert.Equal(("Day 1", Color.black, "Today", "200"), (Start.Text("Menu/DailyBonus/Day 1/Title"), Start.Find<Image>("Menu/DailyBonus/Day 1/Border").color,
                 Start.Text("Menu/DailyBonus/Day 2/Title"), Start.Text("Menu/DailyBonus/Day 2/Reward")));
+
+            lock (state.Lock) state.Players[0].BonusDay = state.Players[0].BonusDay.AddDays(1);
+            Start.Restart(dataPath);
+            Start.DeviceAccount();
+            FrameLoop.Run(2);
+            Assert.False(Start.Shown("Menu/DailyBonus"));
         }
         finally
         {

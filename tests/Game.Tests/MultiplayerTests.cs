@@ -199,7 +199,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal((10, 1u, 1u), (PlayerState.GetInstance().GetPoints(), PlayerState.GetInstance().GetMultiplayerRaces(), PlayerState.GetInstance().GetWins()));
         lock (state.Lock) Assert.Equal((10, 1u, coins + 50), (state.Player(1).Points, state.Player(1).Wins, state.Player(1).Coins));
 
-        Start.Click("Canvas/EndMultiplayer/EndScreen/Menu");
+        Start.Click(End + "Leave");
         Start.Until("Menu/Content/MainMenu");
         Assert.Equal("10", Text("Menu/Header/Points"));
         Assert.Empty(FrameLoop.Exceptions);

@@ -292,6 +292,7 @@ public class RaceTests : GameTest
         Start.Until(Pause + "Content/PauseMenu/Quit");
         Start.Click(Pause + "Content/PauseMenu/Quit");
         Start.Until("Menu/Content/MainMenu");
+        Assert.Equal("mainMenu", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -340,6 +341,7 @@ public class RaceTests : GameTest
             Assert.NotEmpty(state.Players.Single().Profile);
             Assert.Equal(3u, state.Players.Single().TrophyTotal);
         }
+        Assert.Contains("Analytics: firstRaceBenchmark Low 30 finished=True", Debug.Lines);
 
         Start.Click("Canvas/EndRace/Screen/Footer/Restart");
         Start.Until(() => Clock != null && Clock.IsTimeRunning() && Text(Hud + "RaceTimes/BestTime/Value") == new TrackTime(stats.RoundTime).ToString());

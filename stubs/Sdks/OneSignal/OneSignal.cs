@@ -1,5 +1,6 @@
-// Stand-in for the OneSignal push SDK (OneSignal): init builder and a subscription state with an id generated per process.
+// Stand-in for the OneSignal push SDK (OneSignal): init builder and a subscription state with the device's id kept in persistentDataPath/onesignal-id.
 using System;
+using System.IO;
 using UnityEngine;
 
 public class OneSignal
@@ -10,7 +11,15 @@ public class OneSignal
 
     public static OSInFocusDisplayOption inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
 
-    static readonly string userId = Guid.NewGuid().ToString();
+    static string userId
+    {
+        get
+        {
+            var file = Path.Combine(Application.persistentDataPath, "onesignal-id");
+            if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString());
+            return File.ReadAllText(file);
+        }
+    }
     static bool subscribed;
 
     public static UnityBuilder StartInit(string appId, string googleProjectNumber)
