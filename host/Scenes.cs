@@ -12,6 +12,7 @@ public static partial class Scenes
 {
     static readonly List<GameObject> roots = new List<GameObject>();
 
+    /// <summary>The build settings' scene names, known to the engine from the first scene's build on.</summary>
     static Scenes() => SceneManager.scenesInBuild = new[] { "intro", "mainMenu", "customizer" }.Concat(GameData.Tracks.tracks.Select(t => t.scene)).ToArray();
 
     public static void Build(string scene)
