@@ -2,13 +2,18 @@
 // Each scene's roots are built inactive and activated at the end, so Awake runs after the fields are set, as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
     static readonly List<GameObject> roots = new List<GameObject>();
+
+    /// <summary>The build settings' scene names, known to the engine from the first scene's build on.</summary>
+    static Scenes() => SceneManager.scenesInBuild = new[] { "intro", "mainMenu", "customizer" }.Concat(GameData.Tracks.tracks.Select(t => t.scene)).ToArray();
 
     public static void Build(string scene)
     {
