@@ -1,6 +1,4 @@
-// Stand-in for the OneSignal push SDK (OneSignal): init builder and a subscription state with the device's id kept in persistentDataPath/onesignal-id.
-using System;
-using System.IO;
+// Stand-in for the OneSignal push SDK (OneSignal): init builder and a subscription state whose id is the device's id, so it is kept across starts.
 using UnityEngine;
 
 public class OneSignal
@@ -11,15 +9,7 @@ public class OneSignal
 
     public static OSInFocusDisplayOption inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
 
-    static string userId
-    {
-        get
-        {
-            var file = Path.Combine(Application.persistentDataPath, "onesignal-id");
-            if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString());
-            return File.ReadAllText(file);
-        }
-    }
+    static string userId => SystemInfo.deviceUniqueIdentifier;
     static bool subscribed;
 
     public static UnityBuilder StartInit(string appId, string googleProjectNumber)
