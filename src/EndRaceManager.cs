@@ -760,8 +760,8 @@ public class EndRaceManager : BaseBehaviour
 	}
 
 	/// <summary>
-	/// Waits until an upload succeeds. Each error asks the user to retry, and declining leaves this
-	/// loop waiting.
+	/// Waits until an upload succeeds. Each error asks the user to retry, and declining gives up
+	/// the upload and ends this wait.
 	/// </summary>
 	protected IEnumerator UploadTime(TrackData track, long totalMilliseconds, long[] splits, TrophyData[] rewards, string ghost) {
 		uploadTimeDone = false;
@@ -791,14 +791,14 @@ public class EndRaceManager : BaseBehaviour
 	}
 
 	/// <summary>
-	/// Choosing yes starts a new upload with the same stored TimeUploader. Choosing no does
-	/// nothing.
+	/// Choosing yes starts a new upload with the same stored TimeUploader. Choosing no ends the
+	/// wait without the upload.
 	/// </summary>
 	protected void OnUploadTimeError(int code) {
 		popups.OpenConfirm(
 			"Lost connection to the server. Try uploading your time again.",
 			// yes => again
-			() => TryUploadTime(), () => {}
+			() => TryUploadTime(), () => { uploadTimeDone = true; }
 		);
 		analytics.LogException("Failed to upload new time " + code, false);
 	}
@@ -849,6 +849,10 @@ public class EndRaceManager : BaseBehaviour
 		var done = false;
 		var roomId = multiplayer.GetRoomId();
 		server.RoomRaceTime(roomId, raceTime.ToMilliseconds(), splits, ghost, response => {
+			if (response.code != 201)
+			{
+				analytics.LogException("Failed to upload room time " + response.code, false);
+			}
 			done = true;
 		});
 		do {

@@ -191,6 +191,17 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
+    public void ALostRoomTimeUploadIsReported()
+    {
+        var state = ToMenu();
+        ToRoomRace(state, Rival(state));
+        server.Dispose();
+        server = null;
+        RaceTests.Lap(30);
+        Start.Until(() => Debug.Lines.Contains("Analytics: exception Failed to upload room time -1 fatal=False"), 20);
+    }
+
+    [Fact]
     public void WhenTheRoomEndsItsResultsAndRewardsShowInTheSplashAndTheLobbyAndReachThePlayer()
     {
         var state = ToMenu();

@@ -370,7 +370,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void ASlowTimeIsUploadedWithoutItsGhostAndALostUploadIsOfferedAgain()
+    public void ASlowTimeIsUploadedWithoutItsGhostAndALostUploadIsOfferedAgainOrGivenUp()
     {
         var state = ToMenu();
         ToRace();
@@ -384,6 +384,8 @@ public class RaceTests : GameTest
         Lap(150);
         Start.Until("Canvas/Popups/Confirm/Question", 20);
         Assert.Equal("Lost connection to the server. Try uploading your time again.", Text("Canvas/Popups/Confirm/Question"));
+        Start.Click("Canvas/Popups/Confirm/No");
+        Start.Until(Stats + "RaceTime", 20);
     }
 
     [Fact]
