@@ -119,7 +119,7 @@ public class LeaderboardTests : GameTest
     }
 
     [Fact]
-    public void ThePointsBoardRanksMultiplayerPlayersWorldAndNationalAndTheTooltipGoesOnceOpened()
+    public void ThePointsBoardRanksMultiplayerPlayersWorldAndNationalAndTheTooltipGoesOnceOpenedForGood()
     {
         var state = StartServer();
         Start.ToMainMenu();
@@ -141,6 +141,10 @@ public class LeaderboardTests : GameTest
         Start.Until("Menu/Content/MainMenu");
         Assert.Null(TextScreen.Find("Menu/Content/MainMenu/Leaderboards/Tooltip(Clone)"));
         Assert.True(GameSettings.settings.Profile.Tutorial.Leaderboard());
+        GameSettings.settings.delete(GameSettings.settings.Profile);
+        Start.Click("Menu/Content/MainMenu/Leaderboards");
+        Loaded(Board, 6);
+        Assert.Null(GameSettings.settings.load<Profile>(GameSettings.settings.Profile));
     }
 
     [Fact]

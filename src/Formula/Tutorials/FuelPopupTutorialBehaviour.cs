@@ -51,7 +51,8 @@ namespace Formula.Tutorials {
       if (player.tutorial.FuelPopup()) { return; }
       tooltip.gameObject.SetActive(true);
       // OnEnable calls this again on each enable, and AddListener does not deduplicate, so the
-      // same listener can be added more than once.
+      // earlier listener is removed first.
+      button.onClick.RemoveListener(OnCompleted);
       button.onClick.AddListener(OnCompleted);
     }
 

@@ -53,14 +53,16 @@ namespace Formula.Tutorials
             }
 
             tooltip.gameObject.SetActive(true);
-            // Each enable adds another listener, so OnCompleted can run more than once per click
-            // after re-enabling.
+            // Each enable binds again, so the earlier listener is removed first and OnCompleted
+            // runs once per click.
+            leaderboardButton.onClick.RemoveListener(OnCompleted);
             leaderboardButton.onClick.AddListener(OnCompleted);
         }
 
         public void OnCompleted()
         {
             Destroy(tooltip.gameObject);
+            leaderboardButton.onClick.RemoveListener(OnCompleted);
             player.tutorial.LeaderboardCompleted();
             player.Persist();
         }
