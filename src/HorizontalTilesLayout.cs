@@ -31,7 +31,8 @@ public class HorizontalTilesLayout : TilesLayout
 
   /// <summary>
   /// tiles must not be empty, because tiles[0] is read at once. Tiles that do not fit the row go to
-  /// the back of the queue and are retried after the tiles that follow them.
+  /// the back of the queue and are retried after the tiles that follow them, or on a new row once
+  /// nothing else can fill the current one.
   /// </summary>
   public void arrange(List<Tile> tiles)
   {
@@ -66,6 +67,14 @@ public class HorizontalTilesLayout : TilesLayout
       // Example: rowSize 4 with 3 slots used leaves 1 free slot, so a size 2 tile is postponed.
       if (tile.size > (rowSize - (slotsPassed % rowSize))) { // tile cannot fit on current row anyways, skip
         toLayout.Add(tile);
+
+        // With no tiles left to take and no postponed one that fits, the row is closed as it is.
+        if (nextTileIdx + 1 >= tiles.Count && (slotsPassed % rowSize) != 0
+            && toLayout.TrueForAll(t => t.size > (rowSize - (slotsPassed % rowSize)))) {
+          slotsPassed += rowSize - (slotsPassed % rowSize);
+          xpos = padding;
+          ypos += tileHeight + padding;
+        }
       } else {
         tile.setPosition(xpos, ypos);
         tile.setSides(tileWidth, tileHeight, padding);

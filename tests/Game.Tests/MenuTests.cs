@@ -239,4 +239,15 @@ public class MenuTests : GameTest
         Assert.Single(Application.OpenedUrls);
         Assert.True(new PlayerPreferences().GetBool("RateOurGameDone", false));
     }
+
+    [Fact]
+    public void ATileTooWideForWhatIsLeftOfTheLastRowGoesToANewRow()
+    {
+        // Three slots a row: two small tiles leave one slot, too few for the last, wide tile.
+        var layout = new HorizontalTilesLayout(100, 100, 10, 340);
+        var tiles = new System.Collections.Generic.List<Tile> { new Tile(1, "Rankings"), new Tile(1, "Options"), new Tile(2, "Race") };
+        Assert.True(System.Threading.Tasks.Task.Run(() => layout.arrange(tiles)).Wait(5000));
+        Assert.Equal((10f, 120f), (tiles[2].x, tiles[2].y));
+        Assert.Equal(230f, layout.getScreenSize());
+    }
 }
