@@ -97,6 +97,9 @@ public class LeaderboardBehaviour : MonoBehaviour {
     public void Reload(LeaderboardProvider provider) {
         this.provider = provider;
 
+        // A page of the previous leaderboard that is still loading is dropped.
+        StopAllCoroutines();
+
         ClearLeaderboard(provider);
 
         StartCoroutine(LoadScores(provider));
@@ -210,7 +213,7 @@ public class LeaderboardBehaviour : MonoBehaviour {
 
         // The content height is resized to fit every row, old and new, so the scroll area can
         // reach the end.
-        SetScrollHeight(offset + rows.Count);
+        SetScrollHeight(offset - 1 + rows.Count);
 
         for (int i = 0; i < rows.Count; i++) {
             LeaderboardRowBehaviour row = cache.GetRow();

@@ -54,6 +54,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.method == methodName);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.root == routine);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
+        public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
     }
 
     public class ScriptableObject : Object

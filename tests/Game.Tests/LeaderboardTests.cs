@@ -136,6 +136,12 @@ public class LeaderboardTests : GameTest
         Loaded(Board, 3);
         Assert.Equal(new[] { "1. Rival 4 400", "2. Rider 250", "3. Rival 2 200" }, Rows(Board));
         Assert.Equal("2. Rider 250", Row(Board + "Player"));
+        Start.Click(Board + "World");
+        FrameLoop.Step();
+        Start.Click(Board + "National");
+        Loaded(Board, 3);
+        FrameLoop.Run(2);
+        Assert.Equal(new[] { "1. Rival 4 400", "2. Rider 250", "3. Rival 2 200" }, Rows(Board));
 
         Start.Click("Menu/Footer/Back");
         Start.Until("Menu/Content/MainMenu");
