@@ -30,6 +30,7 @@ public class NationalitiesListBehaviour: MonoBehaviour {
         // rest are ordered by code.
         Nationality[] nationalities = this.nationalities.Clone() as Nationality[];
         Array.Sort(nationalities, delegate(Nationality x, Nationality y) {
+            if(x.id == y.id) { return 0; }
             if(x.id == defaultNationalityId) { return -1; }
             if(y.id == defaultNationalityId) { return 1; }
             return x.code.CompareTo(y.code);
