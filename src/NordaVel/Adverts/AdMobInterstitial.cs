@@ -26,6 +26,11 @@ namespace NordaVel.Adverts
     /// </summary>
     public override void LoadAd ()
     {
+      // A loaded ad that was never shown is replaced, so it is destroyed first.
+      if (IsReady ()) {
+        interstitial.Destroy ();
+      }
+
       // Create an interstitial.
       interstitial = new InterstitialAd (id);
 
@@ -99,12 +104,14 @@ namespace NordaVel.Adverts
     /// </summary>
     private void HandleAdFailedLoad (object sender, EventArgs args)
     {
-      // Listeners hear of the failure before the ad object is destroyed.
+      // Listeners hear of the failure before the ad object is destroyed; the failed one is kept
+      // here, as a listener may already have loaded a new one.
+      InterstitialAd failed = interstitial;
       if (OnAdFailedToLoad != null) {
         OnAdFailedToLoad ();
       }
 
-      interstitial.Destroy ();
+      failed.Destroy ();
     }
 
     /// <summary>
