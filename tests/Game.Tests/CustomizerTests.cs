@@ -1,7 +1,10 @@
 // The garage ("customizer"): opening with the fetches, browsing previews, confirming and buying, saving the skins, adverts between steps.
+using System;
 using System.Linq;
+using System.Reflection;
 using GoogleMobileAds.Api;
 using NordaVel;
+using NordaVel.Adverts;
 using NordaVel.Customizations;
 using NordaVel.Engine;
 using UnityEngine;
@@ -183,6 +186,65 @@ public class CustomizerTests : GameTest
         Pick("Arrow");
         Assert.Equal(shown + 1, InterstitialAd.ShownCount);
         Assert.Contains("_DecalTex=formula_decalB_R ", Paint("Body"));
+    }
+
+    [Fact]
+    public void AnInterstitialLoadedAgainFromItsFailedLoadIsShownAtTheNextStep()
+    {
+        StartServer();
+        Start.ToMainMenu();
+        ToGarage();
+        var ad = Singleton<AdManager>.GetInstance().GetComponent<AdMobInterstitial>();
+        ad.OnAdFailedToLoad += ad.LoadAd;
+        FrameLoop.Run(31);
+        // The SDK reports the load as failed.
+        var loaded = typeof(AdMobInterstitial).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ad);
+        var failed = (EventHandler<AdFailedToLoadEventArgs>)typeof(InterstitialAd).GetField("OnAdFailedToLoad", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(loaded);
+        failed(loaded, new AdFailedToLoadEventArgs());
+        int shown = InterstitialAd.ShownCount;
+        Pick("Body");
+        Assert.Equal(shown + 1, InterstitialAd.ShownCount);
+        Assert.True(Start.Shown(Items + "2"));
+    }
+
+    [Fact]
+    public void ATexturePickedBeforeTheLastOneArrivedIsPreviewedAndCachedUnderItsOwnItem()
+    {
+        StartServer();
+        Start.ToMainMenu();
+        ToGarage();
+        Pick("Body");
+        Start.Click(Items + "2");
+        Start.Click(Items + "Arrow");
+        FrameLoop.Step();
+        Assert.Contains("_DecalTex=formula_decalB_R ", Paint("Body"));
+        Tap("Garage/Back", Items + "2");
+        Assert.Contains("_DecalTex=formula_decalA_R ", Paint("Body"));
+
+        Tap(Items + "Stripe", "Garage/Accept");
+        Start.Click(Items + "addons");
+        Start.Click(Items + "Spoiler");
+        FrameLoop.Step();
+        Assert.Contains("_AddonsTex=formula_add-onsB ", Paint("Body"));
+        Assert.Empty(FrameLoop.Exceptions);
+    }
+
+    [Fact]
+    public void ConfirmingBeforeThePreviewsTextureArrivedSelectsItsTexture()
+    {
+        StartServer();
+        Start.ToMainMenu();
+        ToGarage();
+        Pick("Body");
+        Start.Click(Items + "2");
+        Start.Click("Garage/Accept");
+        FrameLoop.Step();
+        Assert.Equal("formula_decalA_R", Start.Find<FormulaSkin>("Car/Body").decalTexture.name);
+        Start.Click(Items + "addons");
+        Start.Click("Garage/Accept");
+        FrameLoop.Step();
+        Assert.Equal("formula_add-onsA", Start.Find<FormulaSkin>("Car/Body").addonTexture.name);
+        Assert.Empty(FrameLoop.Exceptions);
     }
 
     [Fact]

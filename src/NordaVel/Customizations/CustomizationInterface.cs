@@ -105,10 +105,15 @@ namespace NordaVel.Customizations {
 		/// </summary>
 		private Dictionary<byte, CarDecal[]> carDecals;
 		/// <summary>
-		/// Decal whose texture was last requested; DecalTextureLoaded files the arriving texture
-		/// under this id, so it must not change between request and callback.
+		/// Decal last previewed; DecalTextureLoaded shows an arriving texture only while its decal
+		/// is still this one.
 		/// </summary>
 		private CarDecal previewDecal;
+		/// <summary>
+		/// Decals whose textures were requested and have not arrived yet, in request order; each
+		/// arriving texture belongs to the first of them.
+		/// </summary>
+		private Queue<CarDecal> requestedDecals = new Queue<CarDecal>();
 
 		protected enum CachedTypes {
 			None,
@@ -184,6 +189,7 @@ namespace NordaVel.Customizations {
 		[SerializeField]
 		private GameObject buyAddonPrefab;
 		private Addon previewAddon;
+		private Queue<Addon> requestedAddons = new Queue<Addon>();
 
 		// Addon events
 		public PreviewAddonEvent onPreviewCarAddon;
@@ -596,7 +602,7 @@ namespace NordaVel.Customizations {
 		private void ColorsCountSelected(byte count) {
 			try {
 				ShowCarDecals(carDecals[count]);
-			} catch (Exception) {
+			} catch (KeyNotFoundException) {
 				Debug.LogError(string.Format(
 					"{0} is a wrong number of colors", count
 				));
@@ -665,15 +671,18 @@ namespace NordaVel.Customizations {
 			if (cache.ContainsKey(id)) {
 				ApplyDecalPreview(decal, cache[id]);
 			} else {
+				requestedDecals.Enqueue(decal);
 				database.RequestDecalTexture(id);
 			}
 		}
 
 		private void DecalTextureLoaded(Texture2D tex) {
-			// Add throws if the id is already cached, for example when two requests for the same
-			// decal resolve.
-			cache.Add(previewDecal.id, tex);
-			ApplyDecalPreview(previewDecal, tex);
+			// Two requests for the same decal may both resolve, so the later one overwrites.
+			var decal = requestedDecals.Dequeue();
+			cache[decal.id] = tex;
+			if (decal == previewDecal) {
+				ApplyDecalPreview(decal, tex);
+			}
 		}
 
 		private void ApplyDecalPreview(CarDecal decal, Texture2D tex) {
@@ -775,8 +784,8 @@ namespace NordaVel.Customizations {
 		}
 
 		/// <summary>
-		/// The order matters: SelectDecal reads the texture from cache, so the preview has to have
-		/// loaded it before confirming.
+		/// SelectDecal reads the texture from cache, loading it there at once when the preview's
+		/// texture has not arrived yet.
 		/// </summary>
 		private void ConfirmDecal(CarDecal decal) {
 			SelectDecal(decal);
@@ -786,10 +795,11 @@ namespace NordaVel.Customizations {
 		}
 
 		private void SelectDecal(CarDecal decal) {
+			if (!cache.ContainsKey(decal.id)) {
+				cache.Add(decal.id, database.GetDecalTexture(decal.id));
+			}
 			if (currentPart == Parts.CarBody) {
 				onSelectCarDecal.Invoke(decal);
-				// Throws KeyNotFoundException if the decal's texture has not arrived in the cache
-				// yet.
 				carBodySkin.decalTexture = cache[decal.id];
 			} else if (currentPart == Parts.Wheels) {
 				onSelectWheelsDecal.Invoke(decal);
@@ -987,14 +997,18 @@ namespace NordaVel.Customizations {
 			if (cache.ContainsKey(id)) {
 				ApplyAddonPreview(addon, cache[id]);
 			} else {
+				requestedAddons.Enqueue(addon);
 				database.RequestAddonTexture(id);
 			}
 		}
 
 		private void AddonTextureLoaded(Texture2D tex) {
-			// Shares previewAddon's single pending slot, in the same way as DecalTextureLoaded.
-			cache.Add(previewAddon.id, tex);
-			ApplyAddonPreview(previewAddon, tex);
+			// Files each texture under its own request, in the same way as DecalTextureLoaded.
+			var addon = requestedAddons.Dequeue();
+			cache[addon.id] = tex;
+			if (addon == previewAddon) {
+				ApplyAddonPreview(addon, tex);
+			}
 		}
 
 		private void ApplyAddonPreview(Addon addon, Texture2D tex) {
@@ -1008,6 +1022,9 @@ namespace NordaVel.Customizations {
 		}
 
 		private void SelectAddon(Addon addon) {
+			if (!cache.ContainsKey(addon.id)) {
+				cache.Add(addon.id, database.GetAddonTexture(addon.id));
+			}
 			if (currentPart == Parts.CarBody) {
 				onSelectCarAddon.Invoke(addon);
 				carBodySkin.addonTexture = cache[addon.id];

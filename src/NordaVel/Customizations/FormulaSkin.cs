@@ -41,13 +41,11 @@ namespace NordaVel.Customizations {
             int newCount = decal.GetColorsCount() - 1;
             this.decal   = decal;
             Array.Resize(ref decalColors, newCount);
-            // When the old decal was null or single-colour there is nothing to copy, so any new
-            // slots stay null.
-            if (oldCount == 0) return;
             for (int i = oldCount; i < newCount; i += 1) {
                 // Each new slot copies the last old slot. Example: going from 2 slots to 4 fills
-                // indices 2 and 3 with the value at index 1.
-                decalColors[i] = decalColors[oldCount - 1];
+                // indices 2 and 3 with the value at index 1. When the old decal was null or
+                // single-colour there is no old slot, so the main colour is copied.
+                decalColors[i] = oldCount == 0 ? mainColor : decalColors[oldCount - 1];
             }
         }
 
