@@ -71,20 +71,31 @@ public class PlayerBehaviour : MonoBehaviour
 
 		fuelState = FuelState.GetInstance ();
 		playerState = PlayerState.GetInstance ();
-		player = new Player.GooglePlayPlayer(
-			profile.Currency, 
-			playerState.GetTrophies(), 
-			profile.UnlockedTracks, 
-			profile.Tutorial, 
-			profile.ShowAdverts
-		);
+		// Without a signed-in session the player is a guest.
+		if (Singleton<Api>.GetInstance ().authenticated) {
+			player = new Player.GooglePlayPlayer(
+				profile.Currency, 
+				playerState.GetTrophies(), 
+				profile.UnlockedTracks, 
+				profile.Tutorial, 
+				profile.ShowAdverts
+			);
+		} else {
+			player = new Player.GuestPlayer(
+				profile.Currency, 
+				playerState.GetTrophies(), 
+				profile.UnlockedTracks, 
+				profile.Tutorial, 
+				profile.ShowAdverts
+			);
+		}
 
 		adverts = Singleton<AdManager>.GetInstance();
 		adverts.RegisterPlayer (this);
 	}
 
 	public Race.Player GetNewPlayer() {
-		return GetNewGooglePlayPlayer ();
+		return Singleton<Api>.GetInstance ().authenticated ? GetNewGooglePlayPlayer () : GetNewGuestPlayer ();
 	}
 
 	public Race.Player getPlayer() { return player; }
@@ -172,7 +183,7 @@ public class PlayerBehaviour : MonoBehaviour
 
 	public void ClampedPayCurrency(uint currency)
 	{
-		player.pay ((uint)Mathf.Min((float)this.currency, (float)currency));
+		player.pay (System.Math.Min(this.currency, currency));
 	}
 
 	public void AddCurrency(uint currency)

@@ -389,7 +389,7 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void WithoutASignedInSessionTheTimeGoesToTheOfflineLeaderboard()
+    public void WithoutASignedInSessionThePlayerIsAGuestAndTheTimeGoesToTheOfflineLeaderboard()
     {
         var state = ToMenu();
         UnityEngine.Object.DestroyImmediate(Singleton<Api>.GetInstance().gameObject);
@@ -398,5 +398,9 @@ public class RaceTests : GameTest
         Start.Until(Stats + "RaceTime", 20);
         Assert.Contains(Debug.Lines, line => line.Contains("Track: Harbour 85"));
         lock (state.Lock) Assert.Empty(state.Times);
+        var player = GameObject.Find("Player").GetComponent<PlayerBehaviour>();
+        Assert.True(player.isOffline);
+        player.Reset();
+        Assert.True(player.isOffline);
     }
 }
