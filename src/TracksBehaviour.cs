@@ -170,6 +170,7 @@ public class TracksBehaviour : MonoBehaviour
 		}
 		else
 		{
+			loadingAnimation.SetActive(false);
 			PersistUnlockedTrack(track, price);
 		}
 	}

@@ -96,6 +96,7 @@ public class RaceTests : GameTest
         Start.Click("Menu/Popups/Confirm/Yes");
         Start.Until(() => !Start.Shown("Menu/Content/Tracks/Tiles/LockedTile(Clone)"));
         Assert.Equal(0u, GameSettings.settings.Profile.Currency);
+        Assert.False(Start.Shown("Menu/Content/Tracks/Unlocking"));
         lock (state.Lock) Assert.DoesNotContain(2, state.Players.Single().Tracks);
     }
 
