@@ -108,7 +108,7 @@ public class EndRaceInterfaceBehaviour : MonoBehaviour
 			this.splashScreen.Activate(
 				trophies,
 				data.worldBeforeRank,
-				data.worldAfterRank,
+				worldAfterRank,
 				data.nationalBeforeRank,
 				data.nationalAfterRank,
 				data.worldPlayers,

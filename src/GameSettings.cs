@@ -206,8 +206,14 @@ public class GameSettings : MonoBehaviour
 		BinaryFormatter bf = new BinaryFormatter ();
 		FileStream file = File.Create (getFilePath (saveableObject));
 		
-		bf.Serialize (file, saveableObject);
-		file.Close ();
+		try
+		{
+			bf.Serialize (file, saveableObject);
+		}
+		finally
+		{
+			file.Close ();
+		}
 	}
 
 	public T load<T>(ISaveable saveableObject) {
@@ -231,6 +237,11 @@ public class GameSettings : MonoBehaviour
 			delete<T> (saveableObject);
 
 			return default(T);
+		}
+		catch(System.Exception)
+		{
+			file.Close ();
+			throw;
 		}
 
 		file.Close ();

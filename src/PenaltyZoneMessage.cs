@@ -54,8 +54,9 @@ public class PenaltyZoneMessage : MonoBehaviour
     /// </summary>
     void ShowMessage()
     {
-        // Each trigger starts a new coroutine; an earlier one still running can hide the message
-        // before the new five seconds are up.
+        // Each trigger starts a new coroutine; an earlier one still running is stopped so it
+        // cannot hide the message before the new five seconds are up.
+        this.StopCoroutine("DrawMessage");
         this.StartCoroutine("DrawMessage");
     }
 

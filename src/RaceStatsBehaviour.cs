@@ -34,7 +34,9 @@ public class RaceStatsBehaviour : MonoBehaviour
 		scrollable = GetComponentInChildren<ScrollRect>();
 		screenWidth = transform.parent
 			.GetComponent<RectTransform>().rect.width;
-		TranslateX(0f, screenWidth*0.5f+statsWidth*0.5f+10, 0);
+		statsWidth = scrollable.content.
+			GetComponent<RectTransform>().rect.width;
+		TranslateX(0f, screenWidth*0.5f+statsWidth+10, 0);
 	}
 
 	public void Activate()

@@ -15,6 +15,7 @@ public class Statistic : ISaveable, ICloneable {
 
     public Statistic(string id) {
         roundId = id;
+        RoundId = id;
     }
 
     /**
