@@ -13,10 +13,10 @@ namespace NordaVel
         private Api server;
 
         /// <summary>
-        /// Left at zero, so a response code of zero would read as still waiting and the loop below
-        /// would never end.
+        /// A value no response carries, so every response code, zero for a failed connection
+        /// included, ends the waiting loop below.
         /// </summary>
-        private int RunningCode;
+        private int RunningCode = int.MinValue;
         private int UploadedCode = 201;
 
         public ApiLeaderboard( Api server )

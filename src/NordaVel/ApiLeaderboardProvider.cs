@@ -29,11 +29,14 @@ namespace NordaVel
         public LeaderboardScores loadRange( byte start, byte count, int? country = null )
         {
             this.scores = new LeaderboardScores();
+            var scores = this.scores;
 
             // Start is 1-based, so start 11 asks for offset 10.
             var offset = start - 1;
 
             this.server.Leaderboards( this.trackId, ( response ) => {
+                // Points the field back at this call's scores, in case a later call replaced it.
+                this.scores = scores;
                 this.OnLeaderboardComplete( response, country );
             }, offset, count, country );
 
@@ -70,6 +73,12 @@ namespace NordaVel
 
         protected void OnLeaderboardComplete( Response response, int? countryId )
         {
+            // A failed request has no rows to parse; the page completes empty.
+            if ( response.code != 200 ) {
+                this.scores.Loaded();
+                return;
+            }
+
             // The response body is a bare JSON array, and JsonUtility cannot parse a top-level
             // array, so it is wrapped in an object with an items field.
             var json = "{\"items\": " + response.body + "}";
@@ -88,7 +97,8 @@ namespace NordaVel
 
             // The position request is chained here, so Loaded fires only after both responses have
             // arrived.
-            this.server.TrackPosition( (int)this.trackId, ( r ) => { this.OnPositionComplete( r, countryId ); } );
+            var scores = this.scores;
+            this.server.TrackPosition( (int)this.trackId, ( r ) => { this.scores = scores; this.OnPositionComplete( r, countryId ); } );
         }
     }
 }

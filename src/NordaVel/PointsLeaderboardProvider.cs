@@ -26,14 +26,16 @@ namespace NordaVel
 
         public LeaderboardScores loadRange( byte start, byte count, int? country = null )
         {
-            // Each call replaces the scores object, so a late response from an earlier call fills
-            // the new one.
+            // Each call replaces the scores object; its response points the field back at it, so a
+            // late response from an earlier call fills its own object.
             this.scores = new LeaderboardScores();
+            var scores = this.scores;
 
             // Start is 1-based and the server offset is 0-based, so start 1 gives offset 0.
             var offset = start - 1;
 
             this.server.MultiplayerLeaderboards( ( response ) => {
+                this.scores = scores;
                 this.OnLeaderboardComplete( response, country );
             }, offset, count, country );
 
@@ -41,10 +43,14 @@ namespace NordaVel
         }
 
         /// <summary>
-        /// The status code is not checked, so the body is parsed even when the request failed.
+        /// Only a successful response is parsed; a failed one completes the page empty.
         /// </summary>
         protected void OnLeaderboardComplete( Response response, int? countryId )
         {
+            if ( response.code != 200 ) {
+                this.scores.Loaded();
+                return;
+            }
             var json = response.body;
             var data = JsonUtility.FromJson<MultiplayerLeaderboardsResponseData>( json );
             for ( int i = 0; i < data.leaderboard.Length; i++ ) {

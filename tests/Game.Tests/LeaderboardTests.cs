@@ -282,4 +282,51 @@ public class LeaderboardTests : GameTest
         Assert.Empty(PlayGamesPlatform.Increments);
         Assert.DoesNotContain(Debug.Lines, line => line.StartsWith("GooglePlayGames: achievement"));
     }
+
+    // The server's providers on their own: failed requests, and a page asked for before the previous one arrived.
+
+    static string[] Texts(LeaderboardScores scores) => scores.getRows().Select(r => r.ToString()).ToArray();
+
+    [Fact]
+    public void WithoutTheServerATrackBoardPageCompletesEmpty()
+    {
+        StartServer();
+        Start.ToMainMenu();
+        server.Dispose();
+        server = null;
+        var scores = new ApiLeaderboardProvider(Singleton<Api>.GetInstance(), 1).loadRange(1, 50);
+        RunUntil(() => !scores.isLoading, 2);
+        Assert.Equal((false, 0), (scores.isLoading, scores.getRows().Count));
+        Assert.Empty(FrameLoop.Exceptions);
+    }
+
+    [Fact]
+    public void WithoutTheServerAPointsBoardPageCompletesEmpty()
+    {
+        StartServer();
+        Start.ToMainMenu();
+        server.Dispose();
+        server = null;
+        var scores = new PointsLeaderboardProvider(Singleton<Api>.GetInstance()).loadRange(1, 50);
+        RunUntil(() => !scores.isLoading, 2);
+        Assert.Equal((false, 0), (scores.isLoading, scores.getRows().Count));
+        Assert.Empty(FrameLoop.Exceptions);
+    }
+
+    [Fact]
+    public void EachOfTwoPagesAskedForAtOnceGetsItsOwnRows()
+    {
+        var state = StartServer();
+        Start.ToMainMenu();
+        Rivals(state, 4, (rival, i) => { rival.Points = 100 * i; rival.Races = 1; Time(state, rival, 60000 + i * 100); });
+        var points = new PointsLeaderboardProvider(Singleton<Api>.GetInstance());
+        var (first, second) = (points.loadRange(1, 2), points.loadRange(3, 2));
+        var track = new ApiLeaderboardProvider(Singleton<Api>.GetInstance(), 1);
+        var (top, next) = (track.loadRange(1, 2), track.loadRange(3, 2));
+        RunUntil(() => !first.isLoading && !second.isLoading && !top.isLoading && !next.isLoading, 2);
+        Assert.Equal(new[] { "1. Rival 4 400", "2. Rival 3 300" }, Texts(first));
+        Assert.Equal(new[] { "3. Rival 2 200", "4. Rival 1 100" }, Texts(second));
+        Assert.Equal(new[] { "1. Rival 1 01:00.100", "2. Rival 2 01:00.200" }, Texts(top));
+        Assert.Equal(new[] { "3. Rival 3 01:00.300", "4. Rival 4 01:00.400" }, Texts(next));
+    }
 }
