@@ -200,12 +200,15 @@ public class MultiplayerGameState : Singleton<MultiplayerGameState>
         this.raceEnd = raceEnd;
         this.countdown = countdown;
         this.time = time;
-        // A positive countdown means the race has not begun yet. With no countdown and raceStart
-        // <= 0, the race is treated as in progress and the timer runs the remaining time.
+        // A positive countdown means the race has not begun yet. With no countdown, a race whose
+        // start has passed on the local realtime clock (the times MultiplayerBehaviour gives) is
+        // in progress until raceEnd, and the timer runs the remaining time; after raceEnd it has
+        // finished.
         if (0 < this.countdown) {
             timer.StartCountdown(this.countdown);
         } else {
-            if (raceStart <= 0) {
+            float now = Mathf.Ceil(Time.realtimeSinceStartup);
+            if (raceStart <= now && now < raceEnd) {
                 started = true;
                 finished = false;
                 timer.StartCountdown((int)this.time);
@@ -213,7 +216,7 @@ public class MultiplayerGameState : Singleton<MultiplayerGameState>
                     OnRaceInProgress();
                 }
             } else {
-                if (raceStart <= 0 && raceEnd <= 0) {
+                if (raceStart <= now && raceEnd <= now) {
                     started = true;
                     finished = true;
                 }

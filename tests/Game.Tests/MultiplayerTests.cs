@@ -135,8 +135,9 @@ public class MultiplayerTests : GameTest
         state.Clock.Advance(2);
         FrameLoop.Run(3);
         ToLobby();
-        Start.Until(() => Text(Lobby + "Start/Text") != "start", 2);
-        Assert.Equal("0:00", Text(Lobby + "Start/Text"));
+        Start.Until(() => Text(Lobby + "Title") == "Race in progress" && Text(Lobby + "Time").Contains(":"), 2);
+        Assert.Equal("start", Text(Lobby + "Start/Text"));
+        Assert.True(Start.Find<UnityEngine.UI.Button>(Lobby + "Start").interactable);
     }
 
     [Fact]
@@ -289,5 +290,16 @@ public class MultiplayerTests : GameTest
         Assert.Equal(("--:--.---", "-10", "40", "-10"), (Text(End + "Player1/RaceTime"), Text(End + "Player1/RacePoints/Value"), Text(End + "Player1/Points"), Text(End + "Player2/RacePoints/Value")));
         Assert.Equal((40, 0u), (PlayerState.GetInstance().GetPoints(), PlayerState.GetInstance().GetWins()));
         lock (state.Lock) Assert.Equal(40, state.Player(1).Points);
+    }
+
+    [Fact]
+    public void ARoomWhoseRaceHasEndedIsFinishedNotRestarted()
+    {
+        ToMenu();
+        var room = NordaVel.Engine.Singleton<MultiplayerGameState>.GetInstance();
+        bool inProgress = false;
+        room.OnRaceInProgress += () => inProgress = true;
+        room.SetTimes(-100, -10, 0, 0);
+        Assert.Equal((true, true, false), (room.IsStarted(), room.IsFinished(), inProgress));
     }
 }
