@@ -344,4 +344,28 @@ public class EconomyTests : GameTest
         Start.Click("Menu/Popups/Confirm/Yes");
         Assert.Equal(1, Application.QuitCount);
     }
+
+    [Fact]
+    public void TheFreeCoinsClaimSendsTheLocalTimeInTheServersFormatWhateverTheDevicesCulture()
+    {
+        var state = StartServer();
+        Start.ToMainMenu();
+        OpenShop();
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+        try
+        {
+            Start.Click(Free + "Claim");
+            Start.Until(Free + "Timer");
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+        string body;
+        lock (state.Lock) body = state.Calls.Last(c => c.Endpoint == "RewardFreeCoins").Body;
+        var sent = System.Text.Json.JsonDocument.Parse(body).RootElement.GetProperty("localTime").GetString();
+        Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d[+-]\d\d:\d\d$", sent);
+        Assert.InRange((DateTimeOffset.Parse(sent, System.Globalization.CultureInfo.InvariantCulture) - DateTimeOffset.Now).Duration().TotalMinutes, 0, 1);
+    }
 }

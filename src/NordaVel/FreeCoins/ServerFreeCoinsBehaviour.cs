@@ -47,8 +47,8 @@ namespace NordaVel.FreeCoins
         public void RewardFreeCoins()
         {
             // Sends the local time with its UTC offset, in a format like
-            // 2000-01-01T12:00:00+02:00.
-            var localTimeString = DateTime.Now.ToString(@"yyyy-MM-dd""T""HH:mm:sszzz");
+            // 2000-01-01T12:00:00+02:00, whatever the device's calendar and separators.
+            var localTimeString = DateTime.Now.ToString(@"yyyy-MM-dd""T""HH:mm:sszzz", System.Globalization.CultureInfo.InvariantCulture);
             server.RewardFreeCoins(localTimeString, Rewarded);
         }
 
