@@ -136,6 +136,8 @@ namespace NordaVel {
         }
 
         private void FindRoom () {
+            // The previous room is forgotten, so Update polls nothing until RoomFound sets the new id.
+            this.roomId = 0;
             loading.SetActive(true);
             lobby.gameObject.SetActive(false);
             server.FindRoom(RoomFound);

@@ -43,13 +43,8 @@ namespace NordaVel
 		
 		protected void OnDisable ()
 		{
-			// This uses the same test as OnEnable, so it only unsubscribes what OnEnable
-			// subscribed, provided IsTrackLoaded gives the same answer in both.
-			if (!state.IsTrackLoaded())
-			{
-				return;
-			}
-
+			// Unsubscribes whatever IsTrackLoaded says now, since it may have changed since
+			// OnEnable; removing a handler that was never added does nothing.
 			controller.OnTriggered -= downloader.FetchTimes;
 		}
 	}

@@ -16,7 +16,7 @@ namespace NordaVel
         {
             base.CheckDependencies();
 
-            // Only the nickname is checked; a missing flag fails in SetPlayer.
+            // Only the nickname is checked; a missing flag fails in SetPlayer and Toggle.
             IsAssigned( nickname );
         }
 
@@ -30,8 +30,9 @@ namespace NordaVel
         {
             base.Toggle( render );
 
-            // The flag is not hidden with the nickname.
+            // The flag is hidden with the nickname.
             this.nickname.gameObject.SetActive( render );
+            this.flag.enabled = render;
         }
     }
 }

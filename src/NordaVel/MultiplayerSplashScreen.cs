@@ -126,11 +126,11 @@ namespace NordaVel {
             this.nationalRank = nationalAfter;
             this.nationalFlag.sprite = nationalFlag;
             this.coinsBalance.SetImmediateNumber((Int32)coinsBefore);
-            // The UInt32 cast wraps if the balance went down, so a decrease does not show as a
-            // negative number.
-            this.coinsAddition.text = String.Format(format.info, this.changeFormat, (UInt32)(coinsAfter - coinsBefore));
+            // The Int32 cast turns the wrapped difference back into a signed change, so a decrease
+            // shows as a negative number.
+            this.coinsAddition.text = String.Format(format.info, this.changeFormat, (Int32)(coinsAfter - coinsBefore));
             this.fuelBalance.SetImmediateNumber((Int32)fuelBefore);
-            this.fuelAddition.text = String.Format(format.info, this.changeFormat, (UInt32)(fuelAfter - fuelBefore));
+            this.fuelAddition.text = String.Format(format.info, this.changeFormat, (Int32)(fuelAfter - fuelBefore));
             this.worldPlacement.SetImmediateNumber((Int32)worldBefore.GetValue());
             // Rank improvement is before minus after, so moving from 50 to 30 shows as 20.
             this.worldRankImprovement.SetNumber((Int32)((worldBefore - worldAfter).GetValue()), changeFormat);

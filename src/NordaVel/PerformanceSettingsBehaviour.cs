@@ -36,7 +36,7 @@ namespace NordaVel
             popup.OnClose -= PopupClosed;
         }
 
-        protected void Awake()
+        protected override void Awake()
         {
             results = new Benchmarks();
             // The new Benchmarks object is passed in as the default; if loading returns null the
@@ -46,6 +46,7 @@ namespace NordaVel
             {
                 results = persistent;
             }
+            base.Awake();
         }
 
         protected void PopupClosed()

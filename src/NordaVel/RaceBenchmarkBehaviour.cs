@@ -90,8 +90,13 @@ namespace NordaVel
 
         protected void FinishedRace()
         {
-            // This is saved and logged on every finish, whether or not the measurement window has
-            // ended.
+            // Logged once per measurement: the flag is false only between the end of the
+            // measurement and this log, so later finishes, and one before the measurement has
+            // ended, log nothing.
+            if (GameSettings.settings.firstRaceFinishedLogged)
+            {
+                return;
+            }
             this.results.firstRaceFinished = true;
             GameSettings.settings.saveAsJson(results);
 

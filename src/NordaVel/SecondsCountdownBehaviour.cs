@@ -165,9 +165,10 @@ namespace NordaVel {
         public void OnApplicationPause(bool isPaused) {
             if (isPaused) {
                 pausedTime = DateTime.Now;
-            } else {
+            } else if (started && paused) {
                 // Wall clock time spent in the background is subtracted here, since the counter is
-                // paused while the app is away.
+                // paused while the app is away; a resume with no running countdown or no pause
+                // before it has nothing to subtract.
                 pausedSeconds = (DateTime.Now - pausedTime).TotalSeconds;
 
                 // Rounded up, so even a short pause takes one second off.
