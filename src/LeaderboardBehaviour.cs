@@ -152,14 +152,17 @@ public class LeaderboardBehaviour : MonoBehaviour {
             row.gameObject.SetActive(true);
         }
 
+        // A failed player request leaves no player row; the empty one from the reload stays.
         LeaderboardRow playerRow = scores.GetPlayerRow();
-        player.SetValues(playerRow, nationalitiesList);
+        if (playerRow != null) {
+            player.SetValues(playerRow, nationalitiesList);
+        }
 
         int trackId = machine.GetInteger("TrackID");
 
         // Only the first page of a track leaderboard refreshes the stored record, rank and player
         // time; the top row holds the record.
-        if (rows.Count > 0 && trackId > 0) {
+        if (rows.Count > 0 && trackId > 0 && playerRow != null) {
             TrackData track = tracksList.getTrack(trackId);
             Statistic statistic = GameSettings.settings.getTrackStatistic(track.scene);
 

@@ -237,7 +237,7 @@ namespace NordaVel
 
                 yield return request.SendWebRequest();
 
-                // A failed connection is reported as -1, never 0, which callers read as still waiting.
+                // A failed connection is reported as -1.
                 response.code = request.isNetworkError ? -1 : (int)request.responseCode;
                 response.body = request.isNetworkError ? request.error : request.downloadHandler.text;
             }

@@ -90,15 +90,16 @@ namespace NordaVel
 
         protected void FinishedRace()
         {
+            this.results.firstRaceFinished = true;
+            GameSettings.settings.saveAsJson(results);
+
             // Logged once per measurement: the flag is false only between the end of the
-            // measurement and this log, so later finishes, and one before the measurement has
-            // ended, log nothing.
+            // measurement and this log, so later finishes log nothing, and a finish before the
+            // measurement has ended is logged with it when the game quits.
             if (GameSettings.settings.firstRaceFinishedLogged)
             {
                 return;
             }
-            this.results.firstRaceFinished = true;
-            GameSettings.settings.saveAsJson(results);
 
             GameSettings.settings.firstRaceFinishedLogged = true;
             this.analytics.LogFirstRaceBenchmark(

@@ -293,34 +293,25 @@ public class LeaderboardTests : GameTest
         Assert.DoesNotContain(Debug.Lines, line => line.StartsWith("GooglePlayGames: achievement"));
     }
 
-    // The server's providers on their own: failed requests, and a page asked for before the previous one arrived.
+    // Failed requests, and a page asked for before the previous one arrived.
 
     static string[] Texts(LeaderboardScores scores) => scores.getRows().Select(r => r.ToString()).ToArray();
 
     [Fact]
-    public void WithoutTheServerATrackBoardPageCompletesEmpty()
+    public void WithoutTheServerTheBoardsFinishLoadingEmpty()
     {
         StartServer();
         Start.ToMainMenu();
         server.Dispose();
         server = null;
-        var scores = new ApiLeaderboardProvider(Singleton<Api>.GetInstance(), 1).loadRange(1, 50);
-        RunUntil(() => !scores.isLoading, 2);
-        Assert.Equal((false, 0), (scores.isLoading, scores.getRows().Count));
-        Assert.Empty(FrameLoop.Exceptions);
-    }
-
-    [Fact]
-    public void WithoutTheServerAPointsBoardPageCompletesEmpty()
-    {
-        StartServer();
-        Start.ToMainMenu();
-        server.Dispose();
-        server = null;
-        var scores = new PointsLeaderboardProvider(Singleton<Api>.GetInstance()).loadRange(1, 50);
-        RunUntil(() => !scores.isLoading, 2);
-        Assert.Equal((false, 0), (scores.isLoading, scores.getRows().Count));
-        Assert.Empty(FrameLoop.Exceptions);
+        Start.Click("Menu/Content/MainMenu/Leaderboards");
+        Start.Until(Board + "Loading");
+        Loaded(Board, 0);
+        Start.Click("Menu/Footer/Back");
+        Start.Until("Menu/Content/MainMenu");
+        ToTrackBoard();
+        Start.Until(Board + "Loading");
+        Loaded(Board, 0);
     }
 
     [Fact]
