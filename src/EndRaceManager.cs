@@ -257,6 +257,11 @@ public class EndRaceManager : BaseBehaviour
 
 	protected void EndMultiplayer()
 	{
+		// A room left before its end must not end a later race that is not in a room.
+		if (!multiplayer.IsTrackLoaded())
+		{
+			return;
+		}
 		raceStateMachine.Trigger("CancelPauseMenu");
 		// Unsubscribes from the finish line, penalty and room-end events so a late finish or a
 		// repeated room end cannot start a second end sequence.

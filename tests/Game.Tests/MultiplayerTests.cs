@@ -203,6 +203,22 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
+    public void ARoomLeftMidRaceDoesNotEndALaterSingleplayerRace()
+    {
+        var state = ToMenu();
+        ToRoomRace(state, Rival(state), 30);
+        Start.Click(Hud + "Pause(Clone)");
+        Start.Until("Canvas/PauseMenu/Screen/Content/PauseMenu/Quit");
+        Start.Click("Canvas/PauseMenu/Screen/Content/PauseMenu/Quit");
+        Start.Until("Menu/Content/MainMenu");
+        SceneManager.LoadScene("track-1");
+        Start.Until(() => GameObject.Find("RaceTimeManager")?.GetComponent<RaceTimeController>().IsTimeRunning() == true);
+        RaceTests.Lap(40);
+        Start.Until("Canvas/EndRace/Screen/Content/RaceStats/RaceTime", 20);
+        Assert.Equal("RACE TIME", Text("Canvas/EndRace/Screen/Content/RaceStats/RaceTimeTitle"));
+    }
+
+    [Fact]
     public void WhenTheRoomEndsItsResultsAndRewardsShowInTheSplashAndTheLobbyAndReachThePlayer()
     {
         var state = ToMenu();
