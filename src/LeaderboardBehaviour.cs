@@ -160,8 +160,8 @@ public class LeaderboardBehaviour : MonoBehaviour {
 
         int trackId = machine.GetInteger("TrackID");
 
-        // Only the first page of a track leaderboard refreshes the stored record, rank and player
-        // time; the top row holds the record.
+        // Only the first page of a track leaderboard, with the player's row, refreshes the stored
+        // record, rank and player time; the top row holds the record.
         if (rows.Count > 0 && trackId > 0 && playerRow != null) {
             TrackData track = tracksList.getTrack(trackId);
             Statistic statistic = GameSettings.settings.getTrackStatistic(track.scene);
