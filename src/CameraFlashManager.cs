@@ -33,7 +33,7 @@ public class CameraFlashManager : MonoBehaviour
 			showFlashes = lastIndex;
 		}
 
-		StartFlashCorutine ();
+		StartFlashCoroutine ();
 	}
 
 	// Update is called once per frame
@@ -42,14 +42,14 @@ public class CameraFlashManager : MonoBehaviour
 
 	}
 
-	public void StartFlashCorutine()
+	public void StartFlashCoroutine()
 	{
 		if (cameraFlashes.Length > 0) {
 			StartCoroutine ("DoFlashes");
 		}
 	}
 
-	public void StopFlashCorutine()
+	public void StopFlashCoroutine()
 	{
 		StopCoroutine ("DoFlashes");
 	}
