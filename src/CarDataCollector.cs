@@ -94,8 +94,8 @@ public class CarDataCollector : MonoBehaviour
     /// </summary>
     public string EncodeCollection(Tracking.Analytics analytics)
     {
-        var ghost = null as NordaVel.Saves.GhostFile;
-        var bytes = new Byte[0];
+        NordaVel.Saves.GhostFile ghost;
+        Byte[] bytes;
         var serializer = NordaVel.Saves.GhostFileSerializer.Default();
         try {
             ghost = new NordaVel.Saves.GhostFile( this.Collection, compression: true );

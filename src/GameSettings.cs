@@ -225,7 +225,7 @@ public class GameSettings : MonoBehaviour
 
 		BinaryFormatter bf = new BinaryFormatter ();
 		FileStream file = File.Open (path, FileMode.Open);
-		T obj = default(T);
+		T obj;
 
 		try
 		{
