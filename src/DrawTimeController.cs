@@ -13,6 +13,6 @@ public abstract class DrawTimeController : MonoBehaviour, IDrawTime
 	protected System.TimeSpan ParseTime (float seconds)
 	{
 		// Used by DrawCountDown, which shows only the Seconds part, so values over a minute wrap.
-		return System.TimeSpan.FromSeconds ((double)seconds);
+		return System.TimeSpan.FromSeconds (seconds);
 	}
 }
