@@ -57,7 +57,7 @@ public class EndRaceInterfaceBehaviour : MonoBehaviour
 		scaler.enabled = true;
 	}
 
-	public void Deactive()
+	public void Deactivate()
 	{
 		this.gameObject.SetActive(false);
 		if (Screen.width > 1280) {
@@ -87,8 +87,7 @@ public class EndRaceInterfaceBehaviour : MonoBehaviour
 			TrackTrophyTimes times = this.race.getTrophyTimes();
 			TrophyMatcher matcher = new BeatenTrophiesMatcher(data.bestTime, times);
 			trophies = matcher.matchByTime(data.raceTime);
-			EarnedTrophyData achievementData;
-			achievementData = new EarnedTrophyData();
+			EarnedTrophyData achievementData = new EarnedTrophyData();
 			achievementData.trophies = (uint)trophies.asList().Count;
 			for (var i = 0; i < achievements.Count; i++)
 			{
