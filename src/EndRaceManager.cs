@@ -514,8 +514,8 @@ public class EndRaceManager : BaseBehaviour
 				ghost = EncodeShadowCar();
 				var shadowCarEncodingTime = Time.realtimeSinceStartup - shadowCarEncodingBeforeTime;
 				// Seconds converted to whole milliseconds. For example, 0.0123 s gives 12.
-				long shadowCarEncodingTimeInMiliseconds = System.Convert.ToInt64(shadowCarEncodingTime * 1000);
-				analytics.LogEndRaceTiming(shadowCarEncodingTimeInMiliseconds, track.scene, "GhostEncoding");
+				long shadowCarEncodingTimeInMilliseconds = System.Convert.ToInt64(shadowCarEncodingTime * 1000);
+				analytics.LogEndRaceTiming(shadowCarEncodingTimeInMilliseconds, track.scene, "GhostEncoding");
 			}
 
 			// Each resolved reward counts as one trophy. For example, 3 rewards worth 50 coins
