@@ -146,7 +146,7 @@ public class TextureQuality {
   // 0 is the highest (full size), 1 is half size, 2 is quarter size, and 3 is eighth size. 
   public static int FullSize = 0;
   public static int HalfSize = 1;
-  public static int QauterSize = 2;
+  public static int QuarterSize = 2;
   public static int EighthSize = 3;
 }
 

@@ -98,8 +98,8 @@ public class HorizontalTilesLayout : TilesLayout
     }
 
     // When the last row is partly filled, its height is added to the total.
-    bool noTiledCreated = slotsPassed % rowSize == 0;
-    height = ypos + (noTiledCreated ? 0 : tileHeight + padding);
+    bool noTileCreated = slotsPassed % rowSize == 0;
+    height = ypos + (noTileCreated ? 0 : tileHeight + padding);
   }
 
   ///<summary>
