@@ -13,9 +13,9 @@ public class Milliseconds
     /// <summary>
     /// Converts seconds to milliseconds with truncation, so 1.5 becomes 1500.
     /// </summary>
-    public static Milliseconds fromFloat(float count)
+    public static Milliseconds fromFloat(float seconds)
     {
-        return new Milliseconds((uint)(count * 1000));
+        return new Milliseconds((uint)(seconds * 1000));
     }
 
     public static Milliseconds zero()
