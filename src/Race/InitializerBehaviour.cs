@@ -34,8 +34,8 @@ namespace Race {
         private Session session;
         void Awake() {
             GameObject raceInstance = (GameObject)Instantiate(racePrefab);
-            RaceBehaviour raceBehaviuor = raceInstance.GetComponent<RaceBehaviour>();
-            raceBehaviuor.tracksList = tracksList;
+            RaceBehaviour raceBehaviour = raceInstance.GetComponent<RaceBehaviour>();
+            raceBehaviour.tracksList = tracksList;
             // Setting the parent after Instantiate keeps world positions.
             raceInstance.transform.parent = transform;
             raceInstance.SetActive(true);
@@ -43,7 +43,7 @@ namespace Race {
             GameObject rewardsInstance = (GameObject)Instantiate(rewardsPrefab);
             RewardsSystemBehaviour rewards = rewardsInstance.GetComponent<RewardsSystemBehaviour>();
             rewards.player = player;
-            rewards.race = raceBehaviuor;
+            rewards.race = raceBehaviour;
             rewards.endRace = endRace;
             rewards.rewards = rewardsList;
             rewardsInstance.transform.parent = transform;
@@ -54,7 +54,7 @@ namespace Race {
             
             AudioListener.volume = GameSettings.settings.Options.volume;
             
-            endRaceInterface.race = raceBehaviuor;
+            endRaceInterface.race = raceBehaviour;
             endRaceInterface.rewardsList = rewardsList;
             endRaceInterface.endRace = endRace;
 
@@ -64,7 +64,7 @@ namespace Race {
             GameProgress progress = new GameProgress(new PlayerPreferences(), analytics);
 
             endRace.analytics = analytics;
-            endRace.race = raceBehaviuor;
+            endRace.race = raceBehaviour;
             endRace.rewardsSystem = rewards;
             endRace.progress = progress;
             endRace.player = player;

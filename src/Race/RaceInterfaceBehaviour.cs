@@ -26,7 +26,7 @@ namespace Race
         /// These hold the spawned copies, not the prefab fields above. SetupCarControls uses them
         /// to find and destroy the previous controls.
         /// </summary>
-        private TiltCarControls tilControlsRuntime;
+        private TiltCarControls tiltControlsRuntime;
         private TouchCarControls touchControlsRuntime;
         private ControlsScheme _currentControlScheme;
 
@@ -132,11 +132,11 @@ namespace Race
                 unityCar.GetComponent<UICarController>().enabled = false;
             }
             
-            if (tilControlsRuntime != null)
+            if (tiltControlsRuntime != null)
             {
-                Debug.Log(tilControlsRuntime.gameObject.name);
+                Debug.Log(tiltControlsRuntime.gameObject.name);
                 
-                Destroy(tilControlsRuntime.gameObject);
+                Destroy(tiltControlsRuntime.gameObject);
                 unityCar.GetComponent<FullUICarController>().enabled = false;
             }
             
@@ -163,20 +163,20 @@ namespace Race
         
         protected CarControls CreateTiltControls()
         {
-            tilControlsRuntime = Instantiate<TiltCarControls>(tiltControls);
-            tilControlsRuntime.transform.SetParent(transform, false);
-            tilControlsRuntime.gameObject.SetActive(true);
+            tiltControlsRuntime = Instantiate<TiltCarControls>(tiltControls);
+            tiltControlsRuntime.transform.SetParent(transform, false);
+            tiltControlsRuntime.gameObject.SetActive(true);
 
             UICarController tiltController = unityCar.GetComponent<UICarController>();
-            tiltController.brakeButton = tilControlsRuntime.getBrakeButton();
-            tiltController.throttleButton = tilControlsRuntime.getThrottleButton();
+            tiltController.brakeButton = tiltControlsRuntime.getBrakeButton();
+            tiltController.throttleButton = tiltControlsRuntime.getThrottleButton();
             tiltController.enabled = true;
 				
             // The car dynamics must be told which controller type is active. The ui value pairs
             // with UICarController.
             unityCar.GetComponent<CarDynamics>().SetController(CarDynamics.Controller.ui.ToString());
 
-            return tilControlsRuntime;
+            return tiltControlsRuntime;
         }
 
         protected CarControls CreateTouchControls()
