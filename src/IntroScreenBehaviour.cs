@@ -509,7 +509,7 @@ public class IntroScreenBehaviour : MonoBehaviour {
 
         bool hasRoundTime = false;
         foreach (UserIntroTracksResponseData trackData in userData.tracks) {
-            TrackData track = tracksList.getTrack((int)trackData.id);
+            TrackData track = tracksList.getTrack(trackData.id);
             // Server times and ranks overwrite local values, while TopSpeed and StartReaction come
             // from the old save because the server does not send them.
             Statistic statistic = GameSettings.settings.getTrackStatistic(track.scene);
@@ -535,8 +535,8 @@ public class IntroScreenBehaviour : MonoBehaviour {
             }
 
             // Tracks unlocked on the server are merged with local unlocks without duplicates.
-            if (trackData.unlocked && !availableTracks.Contains((int)trackData.id)) {
-                availableTracks.Add((int)trackData.id);
+            if (trackData.unlocked && !availableTracks.Contains(trackData.id)) {
+                availableTracks.Add(trackData.id);
             }
 
             if (this.save != null) {
