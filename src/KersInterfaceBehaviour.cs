@@ -44,8 +44,7 @@ public class KersInterfaceBehaviour : MonoBehaviour
     }
     void SetAngle()
     {
-        float angle = this.startAtAngle ;
-        this.kers.SetFloat("_Angle", this.AngleToRadians(angle));
+        this.kers.SetFloat("_Angle", this.AngleToRadians(this.startAtAngle));
     }
     void SetLength()
     {
