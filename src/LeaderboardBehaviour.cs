@@ -235,10 +235,10 @@ public class LeaderboardBehaviour : MonoBehaviour {
     private void SetScrollHeight(int rowCount) {
         float rowHeight = rowRectangle.rect.height;
 
-        Rect approve = rowsRectangle.rect;
-        approve.height = rowCount * rowHeight;
+        Rect rect = rowsRectangle.rect;
+        rect.height = rowCount * rowHeight;
 
-        rows.GetComponent<RectTransform>().sizeDelta = new Vector2(0, approve.height);
+        rows.GetComponent<RectTransform>().sizeDelta = new Vector2(0, rect.height);
     }
 
     public void ShowButtonAsActive(Button button) {

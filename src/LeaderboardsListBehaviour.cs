@@ -66,7 +66,7 @@ public class LeaderboardsListBehaviour : MonoBehaviour
             Debug.LogWarning(ex.Message);
         }
 
-        LeaderboardProvider provider = null;
+        LeaderboardProvider provider;
 
         // Server data needs both a known track and an authenticated session; otherwise the bundled
         // text is used.
