@@ -95,10 +95,10 @@ public class MenuStateMachine : MonoBehaviour {
         machine.SetInteger("TrackID", trackId);
     }
 
-    public void Tracks(uint diffcultyId) {
+    public void Tracks(uint difficultyId) {
         // Throws OverflowException for ids above Int32.MaxValue, which the Animator integer cannot
         // hold.
-        machine.SetInteger("DifficultyID", System.Convert.ToInt32(diffcultyId));
+        machine.SetInteger("DifficultyID", System.Convert.ToInt32(difficultyId));
     }
 
     public void EnterMultiplayer() {
