@@ -57,7 +57,7 @@ public class OptionsBehaviour : MonoBehaviour
     void Start()
     {
         // Configure antialiasing control to start listening to control updates instead of a specific button
-        antialiasingControl.OnValueUpdated = AntialisingUpdated;
+        antialiasingControl.OnValueUpdated = AntialiasingUpdated;
         // The handler is assigned before SetValue, so setting the starting value may already write
         // to the cloned options.
         antialiasingControl.SetValue(options.antialiasing);
@@ -137,7 +137,7 @@ public class OptionsBehaviour : MonoBehaviour
     /// Called when antialiasing value is updated
     /// </summary>
     /// <param name="antialiasing">New antialiasing value</param>
-    public void AntialisingUpdated( int antialiasing )
+    public void AntialiasingUpdated( int antialiasing )
     {
         options.UpdateAntialiasing( antialiasing );
     }
