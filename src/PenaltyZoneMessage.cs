@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class PenaltyZoneMessage : MonoBehaviour 
 {
-    private bool rutineEnds;
+    private bool routineEnds;
 
     public GameObject warningMessage;
 
@@ -25,10 +25,10 @@ public class PenaltyZoneMessage : MonoBehaviour
     {
         // This stops the named coroutine one frame after it finished; the flag is never set in the
         // code shown.
-        if (rutineEnds)
+        if (routineEnds)
         {
             StopCoroutine("DrawMessage");
-            rutineEnds = false;
+            routineEnds = false;
         }
 	}
 
