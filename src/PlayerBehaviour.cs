@@ -35,8 +35,7 @@ public class PlayerBehaviour : MonoBehaviour
 	{
 		get
 		{
-			TrophiesPositions manager = new TrophiesPositions ();
-			TrophiesPositions trophiesPosition = GameSettings.settings.load<TrophiesPositions> (manager);
+			TrophiesPositions trophiesPosition = GameSettings.settings.load<TrophiesPositions> (new TrophiesPositions ());
 
 			if (trophiesPosition != null) {
 				return new TrackRank (trophiesPosition.nationalRank);
@@ -48,8 +47,7 @@ public class PlayerBehaviour : MonoBehaviour
 
 	public TrackRank worldRank {
 		get {
-			TrophiesPositions manager = new TrophiesPositions();
-			TrophiesPositions trophiesPosition = GameSettings.settings.load<TrophiesPositions>(manager);
+			TrophiesPositions trophiesPosition = GameSettings.settings.load<TrophiesPositions>(new TrophiesPositions());
 
 			if (trophiesPosition != null) {
 				return new TrackRank (trophiesPosition.worldRank);
