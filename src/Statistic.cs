@@ -60,9 +60,9 @@ public class Statistic : ISaveable, ICloneable {
      */
     public float TopSpeedInKmh {
             get {
-            // Unit 0 returns the stored value as is; otherwise it is multiplied by 1.609344,
+            // Kmh returns the stored value as is; otherwise it is multiplied by 1.609344,
             // taking the value as miles per hour.
-            if ((int)GameSettings.settings.SpeedUnit == 0) {
+            if (GameSettings.settings.SpeedUnit == DashBoard.Unit.Kmh) {
                 return topSpeed;
             } else {
                 return topSpeed * 1.609344f;
