@@ -16,7 +16,7 @@ public class TimeLeaderboardRow : LeaderboardRow
 		return this.time.ToString();
 	}
 
-	public new static LeaderboardRow LeaderboardRowFromScoreAndNickname(UnityEngine.SocialPlatforms.IScore score, string nickname)
+	public static LeaderboardRow LeaderboardRowFromScoreAndNickname(UnityEngine.SocialPlatforms.IScore score, string nickname)
 	{
 		// Convert.ToUInt32 throws on a negative rank.
 		TrackRank placement = new TrackRank(System.Convert.ToUInt32(score.rank));
@@ -27,7 +27,7 @@ public class TimeLeaderboardRow : LeaderboardRow
 		return new TimeLeaderboardRow(placement, nickname, 1, time);
 	}
 
-	public new static LeaderboardRow LeaderboardRowFromScoreAndProfile(UnityEngine.SocialPlatforms.IScore score, UnityEngine.SocialPlatforms.IUserProfile profile)
+	public static LeaderboardRow LeaderboardRowFromScoreAndProfile(UnityEngine.SocialPlatforms.IScore score, UnityEngine.SocialPlatforms.IUserProfile profile)
 	{
 		string nickname = profile.userName;
 		return LeaderboardRowFromScoreAndNickname (score, nickname);
@@ -37,12 +37,12 @@ public class TimeLeaderboardRow : LeaderboardRow
 	/// Uses tokens 0, 1 and 3; a failed parse leaves placement or time at 0, and fewer than four
 	/// tokens throws.
 	/// </summary>
-	public new static LeaderboardRow LeaderboardRowFromTokens(string[] tokens)
+	public static LeaderboardRow LeaderboardRowFromTokens(string[] tokens)
 	{
 
-		uint placement = 0;
+		uint placement;
 		uint.TryParse (tokens[0], out placement);
-		uint time = 0;
+		uint time;
 		uint.TryParse (tokens[3], out time);
 		return new TimeLeaderboardRow(new TrackRank(placement), tokens[1], 1, TrackTime.createFromMilliseconds(time));
 	}
