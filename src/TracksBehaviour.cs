@@ -53,9 +53,7 @@ public class TracksBehaviour : MonoBehaviour
 			Destroy(container.transform.GetChild(i).gameObject);
 		}
 
-		var tracks = tracksList.getTracks(difficultyId);
-		
-		foreach (var track in tracks)
+		foreach (var track in tracksList.getTracks(difficultyId))
 		{
 			CreateTile(track, difficultyId);
 		}
