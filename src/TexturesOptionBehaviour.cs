@@ -18,7 +18,7 @@ public class TexturesOptionBehaviour : MonoBehaviour {
 	void Start () {
 
 		// Assigned in Start because select is only found in Awake.
-		select.OnValueUpdated = UpdateTextureQuiality;
+		select.OnValueUpdated = UpdateTextureQuality;
 	}
 	
 	// Update is called once per frame
@@ -26,7 +26,7 @@ public class TexturesOptionBehaviour : MonoBehaviour {
 	
 	}
 
-	public void UpdateTextureQuiality(){
+	public void UpdateTextureQuality(){
 
 		if (OnValueUpdated != null) {
 			OnValueUpdated(select.value);

@@ -14,7 +14,7 @@ public class TrackTrophyBehaviour : MonoBehaviour
 		var image = gameObject.GetComponent<Image>();
 		
 		image.sprite = GetSpriteByTrophyType(trophy.type);
-		image.color = SetColorByTrophyType(trophy.type);
+		image.color = GetColorByTrophyType(trophy.type);
 	}
 
 	/// <summary>
@@ -43,7 +43,7 @@ public class TrackTrophyBehaviour : MonoBehaviour
 	/// <summary>
 	/// Only Empty is fully transparent; every other type is drawn at full opacity with no tint.
 	/// </summary>
-	private Color SetColorByTrophyType(TrophyType trophyType)
+	private Color GetColorByTrophyType(TrophyType trophyType)
 	{
 		var icolor = Color.white;
 

@@ -19,14 +19,14 @@ public class TrophiesButtonBehaviour : MonoBehaviour
 
 	public void OnClick()
 	{
-		StartCoroutine(Foo());
+		StartCoroutine(LoadTrophiesPositions());
 	}
 
 	/// <summary>
 	/// Runs until the server callback fires. On any code other than 200, no ranks are saved and no
 	/// popup opens, but the spinner is still hidden.
 	/// </summary>
-	private IEnumerator Foo()
+	private IEnumerator LoadTrophiesPositions()
 	{
 		bool done = false;
 
