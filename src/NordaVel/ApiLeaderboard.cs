@@ -17,7 +17,7 @@ namespace NordaVel
         /// included, ends the waiting loop below.
         /// </summary>
         private int RunningCode = int.MinValue;
-        private int UploadedCode = 201;
+        private int UploadedCode = ResponseCode.CREATED;
 
         public ApiLeaderboard( Api server )
         {
@@ -82,17 +82,17 @@ namespace NordaVel
             bool done = false;
 
             this.server.TrackPosition( track.id, ( response ) => {
-                if ( response.code == 200 ) {
+                if ( response.code == ResponseCode.OK ) {
                     var data = JsonUtility.FromJson<PositionResponseData>( response.body );
 
                     var trackWorldRank = new TrackRank( data.world_position );
                     var playerRaceTime = TrackTime.createFromMilliseconds( data.time );
-                    var wordlRecord = TrackTime.createFromMilliseconds( data.world_record );
+                    var worldRecord = TrackTime.createFromMilliseconds( data.world_record );
 
                     var statistic = GameSettings.settings.ActualStats;
                     statistic.WorldRank = trackWorldRank.GetValue();
                     statistic.RoundTime = playerRaceTime.seconds;
-                    statistic.WorldRecord = wordlRecord.seconds;
+                    statistic.WorldRecord = worldRecord.seconds;
 
                     GameSettings.settings.save( statistic );
                 } else if ( response.code == 404 ) {

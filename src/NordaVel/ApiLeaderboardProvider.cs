@@ -49,7 +49,7 @@ namespace NordaVel
         /// </summary>
         protected void OnPositionComplete( Response response, int? countryId )
         {
-            if ( response.code == 200 ) {
+            if ( response.code == ResponseCode.OK ) {
                 var json = response.body;
                 var data = JsonUtility.FromJson<PositionResponseData>( json );
 
@@ -74,7 +74,7 @@ namespace NordaVel
         protected void OnLeaderboardComplete( Response response, int? countryId )
         {
             // A failed request has no rows to parse; the page completes empty.
-            if ( response.code != 200 ) {
+            if ( response.code != ResponseCode.OK ) {
                 this.scores.Loaded();
                 return;
             }
