@@ -70,11 +70,11 @@ namespace NordaVel
             }
 
             if ( !this.results.IsPerformanceMeasured() ) {
-                StartCoroutine( MeasurePerformace() );
+                StartCoroutine( MeasurePerformance() );
             }
         }
 
-        protected IEnumerator MeasurePerformace()
+        protected IEnumerator MeasurePerformance()
         {
             this.frames = 0;
             this.passedTime = 0;

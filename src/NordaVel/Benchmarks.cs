@@ -30,7 +30,7 @@ namespace NordaVel
             return 0 < this.performance;
         }
 
-        public Boolean IsPresetChoosen()
+        public Boolean IsPresetChosen()
         {
             return this.preset != GraphicsPreset.None;
         }
