@@ -79,7 +79,7 @@ namespace NordaVel
 		{
 			gameObject.SetActive(true);
 
-			// Only wide screens switch the reference resolution; Deactive restores the other value
+			// Only wide screens switch the reference resolution; Deactivate restores the other value
 			// under the same test.
 			if (Screen.width > 1280)
 			{
@@ -89,7 +89,7 @@ namespace NordaVel
 			scaler.enabled = true;
 		}
 
-		public void Deactive ()
+		public void Deactivate ()
 		{
 			gameObject.SetActive(false);
 
@@ -132,7 +132,7 @@ namespace NordaVel
 
 		public void HideInterface ()
 		{
-			Deactive();
+			Deactivate();
 		}
 
 		public void BackToMenu ()
