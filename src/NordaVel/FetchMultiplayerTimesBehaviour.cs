@@ -54,7 +54,7 @@ namespace NordaVel
 		protected void TimesFetched (Response response)
 		{
 			// On a non-200 reply the stored times stay untouched, but OnTimesFetched still fires.
-			if (response.code != 200)
+			if (response.code != ResponseCode.OK)
 			{
 				OnTimesFetched.Invoke();
 				return;

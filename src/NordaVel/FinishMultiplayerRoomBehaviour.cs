@@ -61,7 +61,7 @@ namespace NordaVel
 		protected void FinishedRoom (Response response)
 		{
 			// Both 200 and 201 count as success.
-			if (response.code != 200 && response.code != 201)
+			if (response.code != ResponseCode.OK && response.code != ResponseCode.CREATED)
 			{
 				// Post-increment: attempts 0 and 1 retry, the third failure gives up.
 				if (retries++ < maxRetries)

@@ -39,7 +39,7 @@ namespace NordaVel
 		
 		protected void FuelInitialized (Response response)
 		{
-			if (response.code == 201)
+			if (response.code == ResponseCode.CREATED)
 			{
 				RefuelResponseData json = JsonUtility.FromJson <RefuelResponseData> (response.body);
 
@@ -50,7 +50,7 @@ namespace NordaVel
 
 				OnFuelInitialized.Invoke ();
 			}
-			else if (response.code == 200)
+			else if (response.code == ResponseCode.OK)
 			{
 				OnFuelInitialized.Invoke ();
 			}

@@ -54,7 +54,7 @@ namespace NordaVel.FreeCoins
 
         protected void Rewarded(Response response)
         {
-            if (response.code == 201)
+            if (response.code == ResponseCode.CREATED)
             {
                 FreeCoinsRewarded json = JsonUtility.FromJson<FreeCoinsRewarded>(response.body);
                 if (OnRewarded != null)

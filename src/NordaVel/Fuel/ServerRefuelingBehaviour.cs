@@ -49,7 +49,7 @@ namespace NordaVel.Fuel
 		
 		protected void Refueled (Response response)
 		{
-			if (response.code == 201)
+			if (response.code == ResponseCode.CREATED)
 			{
 				RefuelResponseData json = JsonUtility.FromJson <RefuelResponseData> (response.body);
 
