@@ -27,7 +27,7 @@ namespace NordaVel {
     /// </summary>
     public CarDataCollection Decode(string base64ghost) {
       bytes = Convert.FromBase64String(base64ghost);
-      CarDataCollection ghost = null;
+      CarDataCollection ghost;
       try {
         ghost = fileSerializer.deserialize(bytes).ghost;
       } catch (Exception) {
