@@ -191,7 +191,7 @@ namespace NordaVel {
         private void RoomFound(Response response) {
             // 200 and 201 are both taken as success, e.g. joining an existing room or getting a
             // new one.
-            if (response.code == 200 || response.code == 201) {
+            if (response.code == ResponseCode.OK || response.code == ResponseCode.CREATED) {
                 analytics.LogScreen("Lobby");
                 lobby.gameObject.SetActive(true);
                 RoomResponseData roomData = this.GetRoomData(response.body);
@@ -236,7 +236,7 @@ namespace NordaVel {
         }
 
         private void RoomTicked(Response response) {
-            if (response.code == 200) {
+            if (response.code == ResponseCode.OK) {
                 RoomResponseData roomData = this.GetRoomData(response.body);
                 this.SetPlayers(roomData);
                 this.SetTrack(roomData);
@@ -248,7 +248,7 @@ namespace NordaVel {
         }
 
         private void RoomLeft(Response response) {
-            if (response.code == 200) {
+            if (response.code == ResponseCode.OK) {
                 BackToMenu();
             }
             loading.SetActive(false);
@@ -305,7 +305,7 @@ namespace NordaVel {
         private void SetTrack(RoomResponseData data) {
             // A track id missing from the list leaves the room with no track instead of throwing.
             try {
-                state.SetTrack(tracksList.getTrack((Int32)data.track));
+                state.SetTrack(tracksList.getTrack(data.track));
             } catch (UnknownTrack) {
                 state.SetTrack(null);
             }
