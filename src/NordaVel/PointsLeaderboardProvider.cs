@@ -47,7 +47,7 @@ namespace NordaVel
         /// </summary>
         protected void OnLeaderboardComplete( Response response, int? countryId )
         {
-            if ( response.code != 200 ) {
+            if ( response.code != ResponseCode.OK ) {
                 this.scores.Loaded();
                 return;
             }
