@@ -285,9 +285,9 @@ public class MultiplayerGameState : Singleton<MultiplayerGameState>
         }
     }
 
-    public void SetTrackLoaded(bool flag)
+    public void SetTrackLoaded(bool loaded)
     {
-        trackLoaded = flag;
+        trackLoaded = loaded;
     }
 
     public uint GetRoomId()
