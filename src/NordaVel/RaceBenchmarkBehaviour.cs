@@ -61,12 +61,12 @@ namespace NordaVel
         {
             if (!this.results.IsFirstRaceMeasured())
             {
-                this.StartCoroutine(this.MeasurePerformace());
+                this.StartCoroutine(this.MeasurePerformance());
             }
         }
 
         // This coroutine measures the first race of the game, FPS is being collected for time equal to length, after it ends the result is saved
-        protected IEnumerator MeasurePerformace()
+        protected IEnumerator MeasurePerformance()
         {
             this.frames = 0;
             this.passedTime = 0f;
