@@ -9,8 +9,7 @@ namespace NordaVel
 	{
 		public override string Format(int number)
 		{
-			TrackRank trackRank = new TrackRank ((uint)number);
-			return trackRank.ToPlacement();
+			return new TrackRank ((uint)number).ToPlacement();
 		}
 	}
 }
