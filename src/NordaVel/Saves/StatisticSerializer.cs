@@ -79,7 +79,7 @@ namespace NordaVel.Saves {
             stat.TopSpeed = Convert.ToSingle(item.topSpeed);
             // Start reaction is stored in whole milliseconds; 0.2345 s becomes 235 and reads back
             // as 0.235 s.
-            stat.StartReaction = (float)item.startReaction / 1000f;
+            stat.StartReaction = item.startReaction / 1000f;
 
             for (var i = 0; i < item.gapTimes.Length; i++) {
                 var time = TrackTime.createFromMilliseconds((long)item.gapTimes[i]);
