@@ -64,7 +64,7 @@ namespace NordaVel
 		private bool saleEnded;
 
 		/// <summary>
-		/// now is refreshed only by SetSaleOFfer and FixedUpdate, and IsSaleActive compares against
+		/// now is refreshed only by SetSaleOffer and FixedUpdate, and IsSaleActive compares against
 		/// it, so it can lag the clock by up to one fixed step.
 		/// </summary>
 		[Header("Debug")]
@@ -102,19 +102,19 @@ namespace NordaVel
 		public static void CreateFromFiles(uint duration, uint showSaleAfter, uint customSaleAfter, uint randomSaleAfter, float nextTierChance)
 		{
 			var instance = Sales.GetInstance();
-			var empty = SaleOffer.CreateEmpty();
+			var offer = SaleOffer.CreateEmpty();
 			// With no saved offer the sale timestamp is set to now. Since duration is zero, the
 			// first random sale becomes ready randomSaleAfter seconds after the first launch.
-			var previous = GameSettings.settings.loadFromJson<SaleOffer>(empty);
+			var previous = GameSettings.settings.loadFromJson<SaleOffer>(offer);
 			if (previous != null) {
-				empty = previous;
+				offer = previous;
 			} else {
-				empty.sale.timestamp = instance.GetTimestamp();
+				offer.sale.timestamp = instance.GetTimestamp();
 			}
 
 			instance.SetTimings(duration, showSaleAfter, customSaleAfter, randomSaleAfter);
 			instance.SetNextTierChance(nextTierChance);
-			instance.SetSaleOFfer(empty);
+			instance.SetSaleOffer(offer);
 		}
 
 		/// <summary>
@@ -145,7 +145,7 @@ namespace NordaVel
 		/// set Sale Offer based on persisted or default/empty values
 		/// </summary>
 		/// <param name="offer">persisted or empty sale offer</param>
-		public void SetSaleOFfer(SaleOffer offer)
+		public void SetSaleOffer(SaleOffer offer)
 		{
 			now = GetTimestamp();
 			this.insufficientFundsAmount = offer.funds.amount;
@@ -270,8 +270,8 @@ namespace NordaVel
 		void OnApplicationQuit()
 		{
 			// Only these six values persist. saleStarted and saleEnded are not saved.
-			var empty = SaleOffer.Create(insufficientFundsAmount, insufficientFundsTimestamp, saleAmount, saleDuration, saleTimestamp, saleType);
-			GameSettings.settings.saveAsJson(empty);
+			var offer = SaleOffer.Create(insufficientFundsAmount, insufficientFundsTimestamp, saleAmount, saleDuration, saleTimestamp, saleType);
+			GameSettings.settings.saveAsJson(offer);
 		}
 
 		/// <summary>
@@ -379,8 +379,7 @@ namespace NordaVel
 			// up, or on the last one.
 			if (IsCustomSale()) {
 				if (UnityEngine.Random.value < nextTierChance) {
-					var fundsAmount = insufficientFundsAmount;
-					return purchasing.GetCoinsSale(fundsAmount).amount + 1;
+					return purchasing.GetCoinsSale(insufficientFundsAmount).amount + 1;
 				}
 
 				// Otherwise the shortfall itself is used, which lookups map to the smallest pack

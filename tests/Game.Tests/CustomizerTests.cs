@@ -18,7 +18,7 @@ public class CustomizerTests : GameTest
     /// <summary>Opens the garage from the menu; the sales' cooldown (a first start's offer is dated now, on the wall clock) is over.</summary>
     static void ToGarage()
     {
-        Singleton<Sales>.GetInstance().SetSaleOFfer(SaleOffer.CreateEmpty());
+        Singleton<Sales>.GetInstance().SetSaleOffer(SaleOffer.CreateEmpty());
         Start.Click("Menu/Content/MainMenu/Garage");
         Start.Until(Items + "Body");
     }
