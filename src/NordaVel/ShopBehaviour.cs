@@ -86,7 +86,7 @@ namespace NordaVel
 					continue;
 				}
 
-				PurchaseTileBehaviour tile = null;
+				PurchaseTileBehaviour tile;
 
 				// The sale tile matches on amount; other packs under 10000 are small tiles, the
 				// rest large.
