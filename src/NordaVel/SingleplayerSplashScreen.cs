@@ -63,7 +63,7 @@ namespace NordaVel
 		/// Hashes are taken once per instance; the animator triggers Fade for another trophy and
 		/// Info for the ranking step.
 		/// </summary>
-		private new int fade = Animator.StringToHash("Fade");
+		private int fade = Animator.StringToHash("Fade");
 		private int info = Animator.StringToHash("Info");
 
 		public Action OnDone;

@@ -4,7 +4,7 @@ namespace NordaVel
 {
 	public class TapToContinueState : StateMachineBehaviour
 	{
-		private new int trigger = Animator.StringToHash("Continue");
+		private int trigger = Animator.StringToHash("Continue");
 
 		override public void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 		{
