@@ -65,9 +65,9 @@ namespace NordaVel
 				var offer = GetRandomOffer();
 				int coins = purchasing.GetCoinsAmount(offer.discounted);
 				string count = string.Format(format.info, "{0:#,0} pack", coins);
-				string sprice = purchasing.GetLocalizedPriceString(offer.discounted);
+				string salePrice = purchasing.GetLocalizedPriceString(offer.discounted);
 				string price = purchasing.GetLocalizedPriceString(offer.original);
-				sale.SetSpecialOffer(offer.discounted, count, sprice, price);
+				sale.SetSpecialOffer(offer.discounted, count, salePrice, price);
 				sale.Open();
 
 				// Clearing the game-time flag and saving the time and offer means the next popup
