@@ -38,12 +38,12 @@ namespace NordaVel.Customizations {
         }
 
         protected void PinchToZoom() {
-            Touch current  = Input.GetTouch(0);
-            Touch previous = Input.GetTouch(1);
-            Vector2 currentPrevios  = current.position - current.deltaPosition;
-            Vector2 previousPrevios = previous.position - previous.deltaPosition;
-            float deltaMagnitude = Vector2.Distance(currentPrevios, previousPrevios);
-            float magnitude      = Vector2.Distance(current.position, previous.position);
+            Touch first  = Input.GetTouch(0);
+            Touch second = Input.GetTouch(1);
+            Vector2 firstPrevious  = first.position - first.deltaPosition;
+            Vector2 secondPrevious = second.position - second.deltaPosition;
+            float deltaMagnitude = Vector2.Distance(firstPrevious, secondPrevious);
+            float magnitude      = Vector2.Distance(first.position, second.position);
 
             // Spreading the fingers makes magnitude exceed deltaMagnitude, so the value is
             // positive. Example: going from 100 to 120 apart with ZoomSpeed 0.1 gives +2.
