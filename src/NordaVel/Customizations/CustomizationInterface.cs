@@ -457,13 +457,13 @@ namespace NordaVel.Customizations {
 			// The key is the colour slot count minus one, for example 3 slots give key 2
 			// (double-colour decals); this matches the -1 in ShowDecalColors' back handler. A
 			// length of 0 wraps to 255 and fails the lookup.
-			byte singleColorKey =
+			byte colorsCountKey =
 				(byte)(skins.carBody.colors.Length - 1);
 			ApplySkin(
 				Parts.CarBody,
 				skins.carBody,
 				carBodySkin,
-				carDecals[singleColorKey],
+				carDecals[colorsCountKey],
 				carAddons,
 				textures.carBody.decal,
 				textures.carBody.colors,
@@ -524,8 +524,7 @@ namespace NordaVel.Customizations {
 		/// its previous step.
 		/// </summary>
 		private void ShowAd(Action onClose) {
-			var ad = adverts.GetInterstitialAd(onClose);
-			ad.Show();
+			adverts.GetInterstitialAd(onClose).Show();
 		}
 
 		private void PartSelectedAfterAd(Part part) {
@@ -814,18 +813,18 @@ namespace NordaVel.Customizations {
 		/// Colour slots are mapped by position: 0 Main, 1 Primary, 2 Secondary, 3 Tertiary.
 		/// </summary>
 		private void ApplyDecalColors() {
-			var skinColos = GetSkin().GetColors();
-			if (1 <= skinColos.Length) {
-				PreviewColor(CarColors.Main, skinColos[0]);
+			var skinColors = GetSkin().GetColors();
+			if (1 <= skinColors.Length) {
+				PreviewColor(CarColors.Main, skinColors[0]);
 			}
-			if (2 <= skinColos.Length) {
-				PreviewColor(CarColors.Primary, skinColos[1]);
+			if (2 <= skinColors.Length) {
+				PreviewColor(CarColors.Primary, skinColors[1]);
 			}
-			if (3 <= skinColos.Length) {
-				PreviewColor(CarColors.Secondary, skinColos[2]);
+			if (3 <= skinColors.Length) {
+				PreviewColor(CarColors.Secondary, skinColors[2]);
 			}
-			if (4 <= skinColos.Length) {
-				PreviewColor(CarColors.Tertiary, skinColos[3]);
+			if (4 <= skinColors.Length) {
+				PreviewColor(CarColors.Tertiary, skinColors[3]);
 			}
 		}
 
