@@ -41,7 +41,7 @@ namespace NordaVel.Customizations
     private void OnDone(Response response)
     {
       // Only 200 is parsed; any other code, a 201 included, calls onFailed.
-      if (response.code == 200)
+      if (response.code == ResponseCode.OK)
       {
         var data = JsonUtility.FromJson<ResponseData>(response.body);
 

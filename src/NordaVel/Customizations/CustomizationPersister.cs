@@ -30,7 +30,7 @@ namespace NordaVel.Customizations {
         /// Only 200 counts as saved; any other code, including other 2xx codes, calls onFailed.
         /// </summary>
         private void OnDone(Response response) {
-            if (response.code == 200) {
+            if (response.code == ResponseCode.OK) {
                 if (onPersisted != null) {
                     onPersisted();
                 }

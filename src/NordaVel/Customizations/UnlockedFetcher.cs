@@ -26,7 +26,7 @@ namespace NordaVel.Customizations {
         /// Only 200 is parsed; a missing array in the JSON gives null rather than an empty array.
         /// </summary>
         private void OnDone(Response response) {
-            if (response.code == 200) {
+            if (response.code == ResponseCode.OK) {
                 ResponseData data = JsonUtility.FromJson<ResponseData>(response.body);
                 if (onFetched != null) {
                     onFetched(data.decals, data.colors, data.addons);
