@@ -813,7 +813,7 @@ public class EndRaceManager : BaseBehaviour
 		server.TrophiesPosition(response => {
 			// The done flag is set whatever the response code. Only a 200 response overwrites the
 			// saved trophy positions.
-			if (response.code == 200)
+			if (response.code == ResponseCode.OK)
 			{
 				var data = JsonUtility.FromJson<TrophiesPositionResponseData>(response.body);
 
@@ -854,7 +854,7 @@ public class EndRaceManager : BaseBehaviour
 		var done = false;
 		var roomId = multiplayer.GetRoomId();
 		server.RoomRaceTime(roomId, raceTime.ToMilliseconds(), splits, ghost, response => {
-			if (response.code != 201)
+			if (response.code != ResponseCode.CREATED)
 			{
 				analytics.LogException("Failed to upload room time " + response.code, false);
 			}

@@ -113,7 +113,7 @@ public class TrackLoaderBehaviour : MonoBehaviour
 	{
 		// On any other status nothing is saved, yet loading still finishes so the track starts
 		// with the ghosts already stored.
-		if(response.code == 200){
+		if(response.code == ResponseCode.OK){
 			
 			GhostsResponseData responseData = JsonUtility.FromJson<GhostsResponseData> (response.body);
 			

@@ -33,7 +33,7 @@ public class TrophiesButtonBehaviour : MonoBehaviour
 		loadingAnimation.SetActive(true);
 		server.TrophiesPosition((response) =>
 		{
-			if (response.code == 200)
+			if (response.code == ResponseCode.OK)
 			{
 				var data = JsonUtility.FromJson<TrophiesPositionResponseData>(response.body);
 				var positions = new TrophiesPositions();

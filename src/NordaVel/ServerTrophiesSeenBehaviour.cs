@@ -40,7 +40,7 @@ namespace NordaVel
 		protected void Seen(Response response)
 		{
 			// Only status 201 counts as success; any other code is failure.
-			if (response.code == 201) {
+			if (response.code == ResponseCode.CREATED) {
 				if (OnSeen != null) {
 					OnSeen ();
 				}
