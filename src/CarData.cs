@@ -25,7 +25,7 @@ public struct CarData
     {
         this.position = position;
     }
-    public Vector3 GetPostion(  )
+    public Vector3 GetPosition(  )
     {
         return new Vector3( this.position.x, this.position.y, this.position.z );
     }

@@ -125,7 +125,7 @@ public class GameOptions : ISaveable, ICloneable {
     this.cameraTilt = cameraTilt;
     ApplyOptions();
   }
-  public void UpdateSpeedUnity(int speedUnit) {
+  public void UpdateSpeedUnit(int speedUnit) {
     this.speedUnit = speedUnit;
     ApplyOptions();
   }

@@ -91,7 +91,7 @@ public class OptionsBehaviour : MonoBehaviour
         cameraTiltControl.SetValue(options.cameraTilt);
 
         // Configure Speed Unity control
-        speedUnitControl.OnValueUpdated = SpeedUnityUpdate;
+        speedUnitControl.OnValueUpdated = SpeedUnitUpdate;
         speedUnitControl.SetValue(options.speedUnit);
 
         // If it has started, reset checkboxes
@@ -204,9 +204,9 @@ public class OptionsBehaviour : MonoBehaviour
         options.UpdateCameraTilt(cameraTilt);
     }
 
-    public void SpeedUnityUpdate(int speedUnit)
+    public void SpeedUnitUpdate(int speedUnit)
     {
-        options.UpdateSpeedUnity(speedUnit);
+        options.UpdateSpeedUnit(speedUnit);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ public class ShadowAI : MonoBehaviour {
 	/// </summary>
 	void Start () {
 		raceTime = GameObject.Find("RaceTimeManager").GetComponent<RaceTimeController>();
-		transform.position = data.StartPosition.GetPostion();
+		transform.position = data.StartPosition.GetPosition();
 		transform.rotation = data.StartPosition.GetRotation();
 		lastData = data.StartPosition;
 	}
@@ -31,7 +31,7 @@ public class ShadowAI : MonoBehaviour {
 			// With lastData at 1.0 s, c at 1.5 s and the clock at 1.2 s, t is 0.4.
 			float t = (RaceTimeController.actualTime - lastData.raceTime) / (c.raceTime - lastData.raceTime);
 				
-			Vector3 p = Vector3.Lerp (lastData.GetPostion (), c.GetPostion (), t);
+			Vector3 p = Vector3.Lerp (lastData.GetPosition (), c.GetPosition (), t);
 			Quaternion r = Quaternion.Lerp (lastData.GetRotation (), c.GetRotation (), t);
 
 			transform.position = p;

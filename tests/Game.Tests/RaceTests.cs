@@ -210,7 +210,7 @@ public class RaceTests : GameTest
     public void DashboardShowsSpeedInTheChosenUnitTachoGearAndKersAndTheControlsFollowTheOptions()
     {
         ToMenu();
-        GameSettings.settings.Options.UpdateSpeedUnity(1);
+        GameSettings.settings.Options.UpdateSpeedUnit(1);
         GameSettings.settings.Options.UpdateControlsScheme(ControlsScheme.Touch);
         ToRace();
         Do("drive 160 18000");

@@ -38,7 +38,7 @@ public class SaveTests : GameTest
         Assert.Equal(300, decoded.GetLength());
         Assert.Equal(lap.Collection.GetRaceTime().ToMilliseconds(), decoded.GetRaceTime().ToMilliseconds());
         decoded.ResetIndex();
-        Assert.Equal(0.5f, decoded.GetNextData().GetPostion().x);
+        Assert.Equal(0.5f, decoded.GetNextData().GetPosition().x);
 
         // A lap LZ4 cannot shrink is sent uncompressed, and the failure is logged.
         var rough = Recorded(4, smooth: false).EncodeCollection(analytics);
