@@ -44,20 +44,20 @@ public class FixedTilesBehaviour : MonoBehaviour {
     // Update width of tiles container with floor rounding
     containerWidth = tileWidth * slotsInRow + tilesPadding * (slotsInRow + 1);
     containerHeight = tileHeight * rows + tilesPadding * (rows + 1);
-    Dimensions tile = new Dimensions(tileWidth, tileHeight);
+    Dimensions tileSize = new Dimensions(tileWidth, tileHeight);
     Dimensions container = new Dimensions(containerWidth, containerHeight);
     LayoutSettings settings = new LayoutSettings(rows, slotsInRow, tilesPadding);
-    layout = new VerticalTilesLayout(tile, container, settings);
+    layout = new VerticalTilesLayout(tileSize, container, settings);
     layout.arrange(tiles);
     int i = 0;
     // Relies on arrange keeping list order, so the i-th tile still pairs with the i-th child
     // transform.
-    foreach (Tile tile1 in tiles) {
+    foreach (Tile tile in tiles) {
       Transform transform = transforms[i++];
       RectTransform tileTransform = transform.GetComponent<RectTransform>();
       // y is negated because UI anchored positions grow upward while the layout measures downward.
-      tileTransform.anchoredPosition = new Vector2(tile1.x, -tile1.y);
-      tileTransform.sizeDelta = tile1.getSizeDelta();
+      tileTransform.anchoredPosition = new Vector2(tile.x, -tile.y);
+      tileTransform.sizeDelta = tile.getSizeDelta();
     }
     RectTransform containerTransform = tilesContainer.GetComponent<RectTransform>();
     containerTransform.sizeDelta = layout.getContainerSize();

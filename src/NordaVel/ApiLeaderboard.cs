@@ -13,7 +13,7 @@ namespace NordaVel
         private Api server;
 
         /// <summary>
-        /// A value no response carries, so every response code, zero for a failed connection
+        /// A value no response carries, so every response code, -1 for a failed connection
         /// included, ends the waiting loop below.
         /// </summary>
         private int RunningCode = int.MinValue;
